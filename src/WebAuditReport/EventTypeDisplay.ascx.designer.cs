@@ -1,0 +1,7 @@
+namespace WebAuditReport
+{
+    public partial class EventTypeDisplay
+    {
+        protected global::System.Web.UI.WebControls.Label innerLabel;
+    }
+}
