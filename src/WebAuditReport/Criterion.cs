@@ -207,7 +207,7 @@ namespace WebAuditReport
         }
 
         private List<Operand> operands = new List<Operand>();
-        public IEnumerable<Operand> Operands
+        public List<Operand> Operands
         {
             get
             {

@@ -61,7 +61,7 @@ namespace WebAuditReport
 
             if (tokens.Count > 0)
             {
-                if (CriterionType.UNLIKE_TRUSTEE == type)
+                if (negate)
                 {
                     sb.AppendFormat("NOT {0} IN (", field);
                 }
@@ -81,7 +81,7 @@ namespace WebAuditReport
         /// User list and base criteria are joined with OR; either part alone is returned unchanged,
         /// and both empty gives an empty string.
         /// </summary>
-        public override string RenderSQLString(string field, List<string> operands,
+        public override string RenderSQLString(string field, List<Operand> operands,
             Dictionary<string, object> queryStringParameters)
         {
             string otherTokens = base.RenderSQLString(field, operands, queryStringParameters);

@@ -498,7 +498,7 @@ namespace WebAuditReport.ChartControl
         {
             string xCol;
             bool isOracle = RemotingInterface.DatabaseIsOracle;
-            if (dateTimeUnit == DateTimeUnit.HOUR)
+            if (dateTimeUnit == DateTimeUnit.Hour)
             {
                 if (RemotingInterface.DatabaseIsSQL)
                 {
@@ -756,7 +756,7 @@ namespace WebAuditReport.ChartControl
 
         private static void SplitVals(string val, Action<string> callback)
         {
-            List<string> newVals = PropDataParser.Parse(val);
+            List<string> newVals = new List<string>(PropDataParser.Parse(val));
             for (int i = 0; i < newVals.Count; i++)
             {
                 callback(newVals[i]);

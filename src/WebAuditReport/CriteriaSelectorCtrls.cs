@@ -1,0 +1,25 @@
+using System;
+
+namespace WebAuditReport
+{
+    /// <summary>
+    /// The column of a criterion being edited on CriteriaModify.aspx.
+    /// </summary>
+    public class ColumnSelectorCtrl : System.Web.UI.UserControl
+    {
+    }
+
+    /// <summary>
+    /// The predicate of a criterion being edited, listed from ListPredicates.aspx.
+    /// </summary>
+    public class CriteriaSelectorCtrl : System.Web.UI.UserControl
+    {
+    }
+
+    /// <summary>
+    /// The operand of a criterion being edited, sent through the WS.Modify*Constraints calls.
+    /// </summary>
+    public class CriteriaOperandInputCtrl : System.Web.UI.UserControl
+    {
+    }
+}

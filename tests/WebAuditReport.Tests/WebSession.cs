@@ -1,0 +1,52 @@
+using System.IO;
+using System.Reflection;
+using System.Web;
+using System.Web.SessionState;
+using WebAuditReport;
+
+namespace WebAuditReport.Tests
+{
+    /// <summary>
+    /// A request of the given page and query with an in-process session, as the web
+    /// application's pages and web service see it.
+    /// </summary>
+    static class WebSession
+    {
+        static WebSession()
+        {
+            // as the web application's: its base directory ends with a separator, and its settings
+            // stay those of this test assembly's configuration although System.Web is loaded
+            string baseDirectory = System.AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "/";
+            ((System.AppDomainSetup)typeof(System.AppDomain).GetProperty("SetupInformationNoCopy",
+                BindingFlags.NonPublic | BindingFlags.Instance).GetValue(System.AppDomain.CurrentDomain, null)).ApplicationBase = baseDirectory;
+            FieldInfo configSystem = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static);
+            object clientConfigSystem = configSystem.GetValue(null);
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(System.Web.HttpRuntime).TypeHandle);
+            configSystem.SetValue(null, clientConfigSystem);
+        }
+
+        public static HttpSessionState Start(string query)
+        {
+            HttpContext context = new HttpContext(
+                new HttpRequest("ReportMain.aspx", "http://localhost/WebAuditReport/ReportMain.aspx", query),
+                new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("test",
+                new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true,
+                HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            HttpContext.Current = context;
+            return context.Session;
+        }
+
+        /// <summary>
+        /// A new report window on the repository, with the default columns selected.
+        /// </summary>
+        public static OverallReportParams NewReport(string guid, string repository)
+        {
+            HttpSessionState session = Start("repository=" + repository);
+            ReportState.Reset(guid, session);
+            OverallReportParams p = ReportState.Get(guid, session).Params;
+            p.options[0].SelectAllAutoSelectedColumns();
+            return p;
+        }
+    }
+}
