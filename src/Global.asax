@@ -1,0 +1,1 @@
+<%@ Application Inherits="WebAuditReport.Global1" Language="C#" %>

@@ -1,0 +1,1 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="WebAuditReport.ReportCtrl.AnnotationTypeDisplay" %><asp:Label ID="AnnotationName" runat="server" />

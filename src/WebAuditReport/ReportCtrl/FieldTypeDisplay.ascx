@@ -1,0 +1,1 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="WebAuditReport.ReportCtrl.FieldTypeDisplay" %><asp:Label ID="FieldName" runat="server" />

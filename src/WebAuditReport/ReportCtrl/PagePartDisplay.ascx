@@ -1,0 +1,1 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="WebAuditReport.ReportCtrl.PagePartDisplay" %><asp:Label ID="PagePartName" runat="server" />
