@@ -222,9 +222,10 @@ namespace WebAuditReport
             if (this.columnList.Contains(moveObj) && this.columnList.Contains(beforeObj))
             {
                 // When the moved column sits before beforeColumn, removing it shifts beforeColumn
-                // down one, so the column lands right after it. For example, moving A before C in
-                // [A,B,C] gives [B,C,A].
+                // down one, so the target index is taken one lower. For example, moving A before C
+                // in [A,B,C] gives [B,A,C].
                 int desired_idx = this.columnList.IndexOf(beforeObj);
+                if (this.columnList.IndexOf(moveObj) < desired_idx) desired_idx--;
                 return MoveColumn(colName, desired_idx);
             }
             return false;

@@ -144,7 +144,7 @@ namespace WebAuditReport
                         length = Convert.ToInt32(working.Substring(0, ndx));
                         working = working.Substring(ndx + 1);
                         result += working.Substring(0, length);
-                        if (working.Length > length)
+                        if (working.Length > length + 1)
                         {
                             result += ";";
                             working = working.Substring(length + 1);

@@ -132,17 +132,15 @@ namespace WebAuditReport
                                                 {
                                                     clone_param.val = "";
                                                     if (values[0].IndexOf('%') == 0) values[0] = values[0].Substring(1);
-                                                    // For an empty piece LastIndexOf returns -1 and
-                                                    // Length - 1 is also -1, so the test passes and
-                                                    // Substring(0, -1) throws. A lone "%" is left empty
-                                                    // by the first strip and then reaches the same case.
-                                                    if (values[0].LastIndexOf('%') == values[0].Length - 1)
+                                                    // An empty piece, as from "" or a lone "%", has no
+                                                    // trailing '%' and stays empty.
+                                                    if (values[0].EndsWith("%"))
                                                         values[0] = values[0].Substring(0, values[0].Length - 1);
                                                     clone_param.val += values[0];
                                                     for (int i = 1; i < values.Length; i++)
                                                     {
                                                         if (values[i].IndexOf('%') == 0) values[i] = values[i].Substring(1);
-                                                        if (values[i].LastIndexOf('%') == values[i].Length - 1)
+                                                        if (values[i].EndsWith("%"))
                                                             values[i] = values[i].Substring(0, values[i].Length - 1);
                                                         clone_param.val += ";" + values[i];
                                                     }

@@ -54,7 +54,7 @@ namespace WebAuditReport.ChartControl
         }
         
         /// <summary>
-        /// A repeated (XAxis, Series) pair overwrites the earlier value rather than adding to it.
+        /// A repeated (XAxis, Series) pair, as split prop_data values give, adds to the earlier count.
         /// </summary>
         internal DataSplitter(List<Datum> data, DataField xAxisCol, DataField seriesCol)
         {
@@ -70,7 +70,7 @@ namespace WebAuditReport.ChartControl
                 {
                     m_dict[row.XAxis] = d = new SortedDictionary<object, int>();
                 }
-                d[row.Series] = row.Value;
+                d[row.Series] = (d.ContainsKey(row.Series) ? d[row.Series] : 0) + row.Value;
                 if (!m_series.Contains(row.Series))
                     m_series.Add(row.Series);
             }

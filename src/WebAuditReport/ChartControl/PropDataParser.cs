@@ -48,13 +48,11 @@ namespace WebAuditReport.ChartControl
                     }
                     
                 }
-                // Skips the ';' separator; the unconditional i++ below then also skips one more
-                // character.
-                if(i < s.Length -1 && s[i]==';')
+                // Skips the ';' that ends the item, if there is one.
+                if(i < s.Length && s[i]==';')
                 {
                     i++;
                 }
-                i++;
             }
         }
 

@@ -125,7 +125,7 @@ namespace WebAuditReport.ReportCtrl
                 ReportGrid.CellSpacing = 1;
                 ReportGrid.DataAreaCssClass = "GridContent";
             }
-            else if (g.Equals("IE"))
+            else if (g.StartsWith("IE"))
             {
                 // Request.Browser.Type carries the version after "IE", so "IE7" gives 7; exactly
                 // "IE" is two characters long and falls to 0, the default case.
