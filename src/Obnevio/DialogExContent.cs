@@ -1,5 +1,3 @@
-using System.IO;
-using System.Text;
 using System.Web.UI;
 
 namespace Obnevio
@@ -12,11 +10,10 @@ namespace Obnevio
     {
         public void AttachDialog(DialogEx dialog, ITemplate template)
         {
-            Control holder = new Control();
-            template.InstantiateIn(holder);
-            StringBuilder sb = new StringBuilder();
-            holder.RenderControl(new HtmlTextWriter(new StringWriter(sb)));
-            Controls.Add(new LiteralControl(dialog.ResolveVariables(sb.ToString())));
+            // DynClientTemplate renders the template to its text
+            DynClientTemplate rendered = new DynClientTemplate();
+            rendered.Template = template;
+            Controls.Add(new LiteralControl(dialog.ResolveVariables(rendered.Text)));
         }
     }
 }

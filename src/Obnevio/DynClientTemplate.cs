@@ -25,6 +25,11 @@ namespace Obnevio
                 m_Template = value;
                 ctrl.Controls.Clear();
                 Template.InstantiateIn(ctrl);
+                // Mono's LoadTemplate leaves the user control unbuilt (no children) until it joins
+                // a page, so it would render nothing; build it here.
+                foreach (System.Web.UI.Control c in ctrl.Controls)
+                    if (c is System.Web.UI.UserControl)
+                        ((System.Web.UI.UserControl)c).InitializeAsUserControl(null);
 
                 System.Text.StringBuilder sb = new System.Text.StringBuilder();
                 System.IO.StringWriter sw = new System.IO.StringWriter(sb);

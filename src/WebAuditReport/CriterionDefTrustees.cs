@@ -78,8 +78,9 @@ namespace WebAuditReport
         }
 
         /// <summary>
-        /// User list and base criteria are joined with OR; either part alone is returned unchanged,
-        /// and both empty gives an empty string.
+        /// User list and base criteria are joined with OR, or with AND when the definition is
+        /// negated, so a negated one keeps only rows that neither part matches; either part alone
+        /// is returned unchanged, and both empty gives an empty string.
         /// </summary>
         public override string RenderSQLString(string field, List<Operand> operands,
             Dictionary<string, object> queryStringParameters)
@@ -92,7 +93,7 @@ namespace WebAuditReport
             {
                 if (sb.Length > 0)
                 {
-                    sb.Append(" OR ");
+                    sb.Append(negate ? " AND " : " OR ");
                 }
 
                 sb.Append(otherTokens);

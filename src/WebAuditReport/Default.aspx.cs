@@ -24,7 +24,18 @@ namespace WebAuditReport
         {
             if (!string.IsNullOrEmpty(Request.QueryString["repository"]))
             {
-                ResetSearchParams();
+                // A saved report (report=<name>, from the report list) opens with its own settings;
+                // without one, or with one the user may not open, the window gets the defaults.
+                bool loaded = false;
+                if (!string.IsNullOrEmpty(Request.QueryString["report"]))
+                {
+                    LoadResetSearchParams();
+                    loaded = Report.ReportManager.Load_Report(Request.QueryString["report"], User.Identity.Name, param);
+                }
+                if (!loaded)
+                {
+                    ResetSearchParams();
+                }
                 Response.Redirect("ReportMain.aspx?searchId=" + ReportGuid);
             }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using WebAuditReport.TimezoneConverter;
 
 namespace WebAuditReport
 {
@@ -9,6 +10,21 @@ namespace WebAuditReport
     /// </summary>
     public class PrintablePage : AuditPage
     {
+        /// <summary>
+        /// A window whose report state is not in the session (expired, or a searchId the session
+        /// never opened) gets SESSION_TIMEOUT, as a missing report does, instead of a new default
+        /// report.
+        /// </summary>
+        protected override void Page_Init(Object sender, EventArgs e)
+        {
+            base.Page_Init(sender, e);
+            if (!WebAuditReport.ReportState.Exists(ReportGuid, Session))
+            {
+                Response.Write(Resources.LocalizeStrings.SESSION_TIMEOUT);
+                Response.End();
+            }
+        }
+
         public string GetEventList()
         {
             List<string> names = new List<string>();
@@ -26,18 +42,25 @@ namespace WebAuditReport
                     {
                         List<string> values = new List<string>();
                         foreach (Operand op in crit.Operands)
-                            values.Add(Server.HtmlEncode(cset.FieldType == DataFieldType.DATETIME ? DescribeInterval(op.val) : op.val));
+                            values.Add(Server.HtmlEncode(cset.FieldType == DataFieldType.DATETIME ? DescribeInterval(cset.FieldID, op.val) : op.val));
                         sb.AppendFormat("<tr><td>{0}</td><td>{1}</td><td>{2}</td></tr>", Server.HtmlEncode(cset.FieldName),
                             Server.HtmlEncode(lString.localize(crit.Name)), string.Join(", ", values.ToArray()));
                     }
             return sb.Append("</table>").ToString();
         }
 
-        private string DescribeInterval(string serialized)
+        /// <summary>
+        /// The range as the report shows its times: event_time, startdate and enddate ranges are
+        /// kept in UTC and shown in the display time zone.
+        /// </summary>
+        private string DescribeInterval(string column, string serialized)
         {
             Interval interval = Interval.Deserialize(serialized);
             if (interval.dro.rangeType == "BYAGE")
                 return interval.dro.ageInDays.ToString();
+            if (column == "event_time" || column == "startdate" || column == "enddate")
+                return string.Format("{0} - {1}", TimeZoneHelper.ConvertUTCToDisplay(param.TimezoneSettings, interval.start),
+                    TimeZoneHelper.ConvertUTCToDisplay(param.TimezoneSettings, interval.end));
             return string.Format("{0} - {1}", interval.start, interval.end);
         }
     }

@@ -17,6 +17,17 @@ namespace WebAuditReport
         }
 
         /// <summary>
+        /// The style of the top (chart) or left (filters) pane: the size WS.SetReportPaneSizes
+        /// stored for this window, or not shown while that pane is hidden.
+        /// </summary>
+        protected string PaneStyle(bool top)
+        {
+            if (top)
+                return ReportUI.TopPaneHidden ? "display:none" : "height:" + ReportUI.TopPaneHeight + "px";
+            return ReportUI.LeftPaneHidden ? "display:none" : "width:" + ReportUI.LeftPaneWidth + "px";
+        }
+
+        /// <summary>
         /// Sends the report as a zip named after the repository, split into parts when it has
         /// more rows than one part holds.
         /// </summary>

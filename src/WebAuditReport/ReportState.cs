@@ -37,6 +37,14 @@ namespace WebAuditReport
         }
 
         /// <summary>
+        /// Whether the session holds the window's state, without creating it.
+        /// </summary>
+        public static bool Exists(string reportGuid, HttpSessionState session)
+        {
+            return session[Key(reportGuid)] != null;
+        }
+
+        /// <summary>
         /// Stores default settings for the window. The repository is the request's "repository"
         /// parameter, else the window's current one, else the first the user may see.
         /// </summary>

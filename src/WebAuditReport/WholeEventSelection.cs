@@ -89,6 +89,12 @@ namespace WebAuditReport
                     ColumnOption option = new ColumnOption(ego, df);
                     ego.options.Add(option);
                 }
+
+                // the other groups' commons are these same options, so a common column has one
+                // selection (StoreSelectedColumns reads and sets it through each group's commons)
+                foreach (EventGroupOption other in m_options)
+                    if (other != ego)
+                        other.commons.Reset(ego.options);
             }
         }
 

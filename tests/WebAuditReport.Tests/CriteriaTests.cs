@@ -70,7 +70,7 @@ namespace WebAuditReport.Tests
             Assert.True(crit.InUse);
 
             var r = p.getRemotableOverallReportParams();
-            Assert.Equal("(NOT trustee IN ('EXAMPLE\\bob') OR (NOT (trustee = ?)))", r.CriteriaSql);
+            Assert.Equal("(NOT trustee IN ('EXAMPLE\\bob') AND (NOT (trustee = ?)))", r.CriteriaSql);
             Assert.Equal("EXAMPLE\\bob", r.CriteriaParameters["param1"]);
         }
     }

@@ -791,7 +791,7 @@ namespace WebAuditReport.ReportCtrl
                                 csvRow.AppendFormat("\"{0}\"", timezone);
                             }
                         }
-                        else if (displayFilterColumns[i] && !row[i].ToString().Equals(""))
+                        else if (displayFilterColumns[i] && colname != "auth_type" && !row[i].ToString().Equals(""))
                         {
                             var field = page.param.DataDescriptor.dfm.FindFromID(colname);
                             csvRow.AppendFormat("\"{0}\"", field.DisplayFilter.FormatForCSV(page.param, row[i]).Replace("\"", "\"\""));

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="true" EnableViewState="false" Inherits="WebAuditReport.ListPredicates" %><%-- Page_Load writes the whole XML reply; the form is only where AuditPage keeps the report GUID and renders nothing. --%><form id="form1" runat="server" visible="false"></form>
