@@ -40,25 +40,6 @@ namespace WebAuditReport.Tests
             p.PrimarySortColumn = "event_time";
         }
 
-        private static void Set(Type type, object o, string field, object value)
-        {
-            type.GetField(field, Field).SetValue(o, value);
-        }
-
-        private static T NewPage<T>(string guid) where T : AuditPage
-        {
-            T page = (T)FormatterServices.GetUninitializedObject(typeof(T));
-            HttpContext context = HttpContext.Current;
-            Set(typeof(Page), page, "_context", context);
-            Set(typeof(Page), page, "_request", context.Request);
-            Set(typeof(Page), page, "_response", context.Response);
-            Set(typeof(Page), page, "_form", new HtmlForm());
-            page.Page = page;
-            if (guid != null)
-                Set(typeof(AuditPage), page, "m_reportGuidControl", new HiddenField { Value = guid });
-            return page;
-        }
-
         /// <summary>
         /// Each entry of the zip with its lines after the UTF-16 byte order mark; the record count
         /// is what the grid's bind sets.
@@ -67,14 +48,14 @@ namespace WebAuditReport.Tests
         {
             var body = new MemoryStream();
             HttpContext.Current.Response.Filter = body;
-            ReportMain page = NewPage<ReportMain>(guid);
+            ReportMain page = WebSession.NewPage<ReportMain>(guid);
             var ctrl = new ReportCtrl.ReportCtrl { Page = page, RepositoryName = "Corporate" };
             var grid = new Grid();
             grid.RecordCount = Client.GetReportingObject().GetRecordCount(page.param.getRemotableOverallReportParams(), "Corporate");
-            Set(ctrl.GetType(), ctrl, "page", page);
-            Set(ctrl.GetType(), ctrl, "ReportGrid", grid);
-            Set(ctrl.GetType(), ctrl, "m_SplitRowSize", splitRowSize);
-            Set(typeof(ReportMain), page, "rptctrl", ctrl);
+            WebSession.Set(ctrl.GetType(), ctrl, "page", page);
+            WebSession.Set(ctrl.GetType(), ctrl, "ReportGrid", grid);
+            WebSession.Set(ctrl.GetType(), ctrl, "m_SplitRowSize", splitRowSize);
+            WebSession.Set(typeof(ReportMain), page, "rptctrl", ctrl);
 
             page.DownloadCSV(null, null);
 
@@ -121,8 +102,8 @@ namespace WebAuditReport.Tests
 
         private static string Print(string guid)
         {
-            PrintableReport page = NewPage<PrintableReport>(guid);
-            Set(typeof(PrintableReport), page, "ResultTable", new Table());
+            PrintableReport page = WebSession.NewPage<PrintableReport>(guid);
+            WebSession.Set(typeof(PrintableReport), page, "ResultTable", new Table());
             typeof(PrintableReport).GetMethod("Page_Load", Field).Invoke(page, new object[] { null, EventArgs.Empty });
             typeof(PrintableReport).GetMethod("CreateChildControls", Field).Invoke(page, null);
             return HttpContext.Current.Response.Output.ToString();
@@ -155,7 +136,7 @@ namespace WebAuditReport.Tests
         public void PrintableReportOfAWindowTheSessionDoesNotHoldIsASessionTimeout()
         {
             var session = WebSession.Start("searchId=print-unknown");
-            PrintableReport page = NewPage<PrintableReport>(null);
+            PrintableReport page = WebSession.NewPage<PrintableReport>(null);
 
             typeof(PrintablePage).GetMethod("Page_Init", Field).Invoke(page, new object[] { null, EventArgs.Empty });
 

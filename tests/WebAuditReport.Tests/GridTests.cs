@@ -14,6 +14,8 @@ namespace WebAuditReport.Tests
     /// </summary>
     public class GridTests
     {
+        private const System.Reflection.BindingFlags Field = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+
         [Fact]
         public void RowsFollowThePrimaryThenTheSecondarySort()
         {
@@ -32,6 +34,28 @@ namespace WebAuditReport.Tests
                 if (byTrustee == 0)
                     Assert.True((DateTime)rows.Rows[i - 1]["event_time"] >= (DateTime)rows.Rows[i]["event_time"]);
             }
+        }
+
+        [Fact]
+        public void GridBindsThePageWindowWithHeadingsAndWidthsOfTheFields()
+        {
+            OverallReportParams p = WebSession.NewReport("grid-bind", "Corporate");
+            ReportMain page = WebSession.NewPage<ReportMain>("grid-bind");
+            var ctrl = new ReportCtrl.ReportCtrl { Page = page, RepositoryName = "Corporate" };
+            var grid = new Grid { PageSize = 25, RecordCount = 56, CurrentPageIndex = 2, Sort = "trustee DESC" };
+            WebSession.Set(ctrl.GetType(), ctrl, "page", page);
+            WebSession.Set(ctrl.GetType(), ctrl, "ReportGrid", grid);
+
+            var rows = (DataTable)typeof(ReportCtrl.ReportCtrl).GetMethod("BuildPagedTable", Field).Invoke(ctrl, null);
+            Assert.Equal(6, rows.Rows.Count);
+            Assert.Equal("trustee", p.PrimarySortColumn);
+            foreach (DataRow row in rows.Rows)
+                Assert.Equal("EXAMPLE\\alice", (string)row["trustee"]);
+            var headings = new List<string>();
+            foreach (GridColumn column in grid.Levels[0].Columns)
+                if (column.DataField != "cur_rank_")
+                    headings.Add(column.HeadingText + ":" + column.Width);
+            Assert.Equal(new[] { "Event type:190", "Time:150", "User:140" }, headings.ToArray());
         }
 
         [Fact]

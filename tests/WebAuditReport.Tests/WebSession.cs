@@ -1,5 +1,10 @@
 using System.IO;
+using System;
 using System.Reflection;
+using System.Runtime.Serialization;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
 using System.Web;
 using System.Web.SessionState;
 using WebAuditReport;
@@ -47,6 +52,29 @@ namespace WebAuditReport.Tests
             OverallReportParams p = ReportState.Get(guid, session).Params;
             p.options[0].SelectAllAutoSelectedColumns();
             return p;
+        }
+
+        public static void Set(Type type, object o, string field, object value)
+        {
+            type.GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(o, value);
+        }
+
+        /// <summary>
+        /// A page of the application on this request: a Page cannot be built outside a host (its
+        /// constructor reads the web configuration), so its intrinsics are set by hand.
+        /// </summary>
+        public static T NewPage<T>(string guid) where T : AuditPage
+        {
+            T page = (T)FormatterServices.GetUninitializedObject(typeof(T));
+            HttpContext context = HttpContext.Current;
+            Set(typeof(Page), page, "_context", context);
+            Set(typeof(Page), page, "_request", context.Request);
+            Set(typeof(Page), page, "_response", context.Response);
+            Set(typeof(Page), page, "_form", new HtmlForm());
+            page.Page = page;
+            if (guid != null)
+                Set(typeof(AuditPage), page, "m_reportGuidControl", new HiddenField { Value = guid });
+            return page;
         }
     }
 }
