@@ -104,16 +104,8 @@ namespace WebAuditReport
             {
                 return data.ToString();
             }
-            try
-            {
-                string name = lString.localize(key);
-                return string.IsNullOrEmpty(name) ? key : name;
-            }
-            catch (Exception)
-            {
-                // no resources at all (e.g. outside the web application)
-                return key;
-            }
+            string name = lString.localize(key);
+            return string.IsNullOrEmpty(name) ? key : name;
         }
     }
 

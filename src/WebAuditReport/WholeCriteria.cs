@@ -138,10 +138,11 @@ namespace WebAuditReport
                 {
                     if (!c.InUse)
                         continue;
-                    bool trustees = WholeCriteria.Find(c.CriterionType) is CriterionDefTrustees;
+                    CriterionDef def = WholeCriteria.Find(c.CriterionType);
+                    bool trustees = def is CriterionDefTrustees;
                     if (trustees)
                     {
-                        List<User> users = WholeCriteria.Find(c.CriterionType).negate ? filteredUsers : selectedUsers;
+                        List<User> users = def.negate ? filteredUsers : selectedUsers;
                         c.SelectedUsers = users.FindAll(delegate(User u) { return c.Operands.Exists(delegate(Operand o) { return o.id == u.id; }); });
                     }
                     DisplayFilterType filterType = cset.DataField.DisplayFilter == null ? DisplayFilterType.NULL : cset.DataField.DisplayFilter.type;

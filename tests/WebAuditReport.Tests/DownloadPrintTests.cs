@@ -22,8 +22,6 @@ namespace WebAuditReport.Tests
     /// </summary>
     public class DownloadPrintTests
     {
-        private const BindingFlags Field = BindingFlags.NonPublic | BindingFlags.Instance;
-
         /// <summary>
         /// Authentication events of EXAMPLE users with subtype and group, in a browser zone.
         /// </summary>
@@ -104,8 +102,8 @@ namespace WebAuditReport.Tests
         {
             PrintableReport page = WebSession.NewPage<PrintableReport>(guid);
             WebSession.Set(typeof(PrintableReport), page, "ResultTable", new Table());
-            typeof(PrintableReport).GetMethod("Page_Load", Field).Invoke(page, new object[] { null, EventArgs.Empty });
-            typeof(PrintableReport).GetMethod("CreateChildControls", Field).Invoke(page, null);
+            typeof(PrintableReport).GetMethod("Page_Load", WebSession.Hidden).Invoke(page, new object[] { null, EventArgs.Empty });
+            typeof(PrintableReport).GetMethod("CreateChildControls", WebSession.Hidden).Invoke(page, null);
             return HttpContext.Current.Response.Output.ToString();
         }
 
@@ -138,7 +136,7 @@ namespace WebAuditReport.Tests
             var session = WebSession.Start("searchId=print-unknown");
             PrintableReport page = WebSession.NewPage<PrintableReport>(null);
 
-            typeof(PrintablePage).GetMethod("Page_Init", Field).Invoke(page, new object[] { null, EventArgs.Empty });
+            typeof(PrintablePage).GetMethod("Page_Init", WebSession.Hidden).Invoke(page, new object[] { null, EventArgs.Empty });
 
             Assert.Equal(Resources.LocalizeStrings.SESSION_TIMEOUT, HttpContext.Current.Response.Output.ToString());
             Assert.Null(session["print-unknown_reportState"]);

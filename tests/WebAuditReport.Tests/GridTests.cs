@@ -14,8 +14,6 @@ namespace WebAuditReport.Tests
     /// </summary>
     public class GridTests
     {
-        private const System.Reflection.BindingFlags Field = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
-
         [Fact]
         public void RowsFollowThePrimaryThenTheSecondarySort()
         {
@@ -46,7 +44,7 @@ namespace WebAuditReport.Tests
             WebSession.Set(ctrl.GetType(), ctrl, "page", page);
             WebSession.Set(ctrl.GetType(), ctrl, "ReportGrid", grid);
 
-            var rows = (DataTable)typeof(ReportCtrl.ReportCtrl).GetMethod("BuildPagedTable", Field).Invoke(ctrl, null);
+            var rows = (DataTable)typeof(ReportCtrl.ReportCtrl).GetMethod("BuildPagedTable", WebSession.Hidden).Invoke(ctrl, null);
             Assert.Equal(6, rows.Rows.Count);
             Assert.Equal("trustee", p.PrimarySortColumn);
             foreach (DataRow row in rows.Rows)

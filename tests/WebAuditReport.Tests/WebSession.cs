@@ -54,9 +54,14 @@ namespace WebAuditReport.Tests
             return p;
         }
 
+        /// <summary>
+        /// The members of the application's classes that the pages keep to themselves.
+        /// </summary>
+        public const BindingFlags Hidden = BindingFlags.NonPublic | BindingFlags.Instance;
+
         public static void Set(Type type, object o, string field, object value)
         {
-            type.GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(o, value);
+            type.GetField(field, Hidden).SetValue(o, value);
         }
 
         /// <summary>
