@@ -10,7 +10,8 @@ namespace WebAuditReport
     }
 
     /// <summary>
-    /// The predicate of a criterion being edited, listed from ListPredicates.aspx.
+    /// The predicate of a criterion being edited: the control lists the criteria of every
+    /// constrainable column, each marked with its column.
     /// </summary>
     public class CriteriaSelectorCtrl : System.Web.UI.UserControl
     {

@@ -267,7 +267,8 @@ namespace ComponentArt.Web.UI
             ClientScript.Attr(writer, "data-page", CurrentPageIndex.ToString(CultureInfo.InvariantCulture));
             ClientScript.Attr(writer, "data-pagecount", PageCount.ToString(CultureInfo.InvariantCulture));
             ClientScript.Attr(writer, "data-records", RecordCount.ToString(CultureInfo.InvariantCulture));
-            ClientScript.Attr(writer, "data-pagesize", PageSize.ToString(CultureInfo.InvariantCulture));
+            // PageSize 0 is one page holding every row, so the client's PageSize is that row count.
+            ClientScript.Attr(writer, "data-pagesize", (PageSize > 0 ? PageSize : m_rows.Count).ToString(CultureInfo.InvariantCulture));
             ClientScript.Attr(writer, "data-cp", PageSize > 0 && m_rows.Count > PageSize ? "1" : null);
             ClientScript.Attr(writer, "data-tpls", ClientScript.Json(used));
             writer.RenderBeginTag(HtmlTextWriterTag.Div);

@@ -553,8 +553,8 @@ namespace WebAuditReport.ReportCtrl
                     }
                 }
 
-                //grid column sorts possible - 4-10-13
-                column.HeadingCellClientTemplateId = "HeaderTemplate";
+                //grid column sorts possible - 4-10-13; the primary sort column keeps its arrow (HeaderTemplateASC/DESC)
+                column.HeadingCellClientTemplateId = sColName == page.param.PrimarySortColumn ? "HeaderTemplate" + page.param.PrimarySortDir : "HeaderTemplate";
 
                 ReportGrid.Levels[0].Columns.Add(column);
 
