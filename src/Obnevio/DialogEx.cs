@@ -35,6 +35,16 @@ namespace Obnevio
         private DialogExContent ContentEx;
 
         /// <summary>
+        /// The skin is applied in Init already, before view state is loaded, so the content it
+        /// moves into the skin keeps its view state on postbacks.
+        /// </summary>
+        protected override void OnInit(System.EventArgs e)
+        {
+            base.OnInit(e);
+            OnLoad(e);
+        }
+
+        /// <summary>
         /// base.OnLoad is not called here. The skin is applied once; ContentEx is set only when
         /// content gets loaded.
         /// </summary>
@@ -129,10 +139,10 @@ namespace Obnevio
         public string ResolveVariables(string TextWithVars)
         {
             // Replaces the #TITLE#, #WIDTH# and #DIALOG_ID# placeholders with this dialog's title,
-            // width and ID.
+            // width and client ID, the name of its client object.
             string sTemp = TextWithVars.Replace("#TITLE#", this.Title);
             sTemp = sTemp.Replace("#WIDTH#", this.Width.ToString());
-            sTemp = sTemp.Replace("#DIALOG_ID#", this.ID);
+            sTemp = sTemp.Replace("#DIALOG_ID#", this.ClientID);
             return sTemp;
         }
     }

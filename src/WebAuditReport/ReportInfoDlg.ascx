@@ -1,6 +1,6 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="WebAuditReport.ReportInfoDlg" %>
 <input type="button" value="Save report..." onclick="<%= DialogReportInfo.ClientID %>.Show();" />
-<ComponentArt:Dialog ID="DialogReportInfo" runat="server">
+<Obnevio:DialogEx ID="DialogReportInfo" runat="server" Skin="Gray" Title="Save report" Width="360px">
     <Content>
         <h4>Save report</h4>
         Name <asp:TextBox ID="ReportName" runat="server" />
@@ -8,7 +8,7 @@
         <input type="button" value="Save" onclick="<%= ClientID %>.save();" />
         <input type="button" value="Cancel" onclick="<%= DialogReportInfo.ClientID %>.close();" />
     </Content>
-</ComponentArt:Dialog>
+</Obnevio:DialogEx>
 <script type="text/javascript">
     // The dialog's client events (onShow, onClose) and its Save: WS.SaveReport stores this window's
     // report under the name, and answers false for an empty, illegal or taken name.

@@ -7,6 +7,7 @@
 <%@ Register TagPrefix="wa" TagName="ReportInfoDlg" Src="~/WebAuditReport/ReportInfoDlg.ascx" %>
 <%@ Register TagPrefix="wa" TagName="TimezonePickerDlg" Src="~/WebAuditReport/TimezonePickerDlg/TimezonePickerDlg.ascx" %>
 <%@ Register TagPrefix="wa" TagName="SecDescDlg" Src="~/WebAuditReport/SecDescDlg/SecDescDlg.ascx" %>
+<%@ Register TagPrefix="wa" TagName="ColumnSelectionDlg" Src="~/WebAuditReport/ColumnSelection/ColumnSelectionDlg.ascx" %>
 <!DOCTYPE html>
 <html>
 <head runat="server"><title>Audit report</title><link rel="stylesheet" href="report.css" /></head>
@@ -31,6 +32,7 @@
         <wa:TimezonePickerDlg ID="timezonePicker" runat="server" />
         <wa:About ID="about" runat="server" />
         <wa:SecDescDlg ID="secDesc" runat="server" />
+        <wa:ColumnSelectionDlg ID="columnDlg" runat="server" />
     </form>
 </body>
 </html>

@@ -6,7 +6,6 @@ function postReport(evt) {
 function onUpdateGridClicked() { postReport('Refresh'); }
 function onPerformDownload() { postReport('Download'); }
 function ShowPrintableView() { window.open('PrintableReport.aspx?searchId=' + reportGuid, '_blank'); }
-function ShowColumnPicker() { window.open('ColumnSelection/ColumnSelectionPage.aspx?searchId=' + reportGuid, '_blank'); }
 function HTMLEncode(text) {
     var div = document.createElement('div');
     div.textContent = text == null ? '' : text;

@@ -15,9 +15,10 @@ namespace ComponentArt.Web.UI
 
     /// <summary>
     /// A dialog body: a control that is its own ITemplate (instantiating it adds the control), and
-    /// that instantiates its Content template into itself when Content is set.
+    /// that instantiates its Content template into itself when Content is set. Not a naming
+    /// container, so content moved into it keeps its IDs.
     /// </summary>
-    public class DialogContent : Control, ITemplate, INamingContainer
+    public class DialogContent : Control, ITemplate
     {
         private ITemplate m_content;
 
@@ -51,13 +52,7 @@ namespace ComponentArt.Web.UI
     /// </summary>
     public class Dialog : WebControl
     {
-        private readonly Control m_body = new Control();
         private ITemplate m_content;
-
-        public Dialog()
-        {
-            Controls.Add(m_body);
-        }
 
         public string Title { get; set; }
 
@@ -70,7 +65,10 @@ namespace ComponentArt.Web.UI
 
         public DialogClientEvents ClientEvents { get; } = new DialogClientEvents();
 
-        /// <summary>The body; a DialogContent can be given as well as a markup template.</summary>
+        /// <summary>
+        /// The body, Controls[0]; a DialogContent can be given as well as a markup template. Each
+        /// Content gets a new body, so a replaced body stays whole for whoever took it.
+        /// </summary>
         [PersistenceMode(PersistenceMode.InnerProperty)]
         [TemplateInstance(TemplateInstance.Single)]
         public ITemplate Content
@@ -79,10 +77,12 @@ namespace ComponentArt.Web.UI
             set
             {
                 m_content = value;
-                m_body.Controls.Clear();
+                Control body = new Control();
+                Controls.Clear();
+                Controls.Add(body);
                 if (value != null)
                 {
-                    value.InstantiateIn(m_body);
+                    value.InstantiateIn(body);
                 }
             }
         }

@@ -16,8 +16,10 @@
     function ids(list) { var a = []; for (var i = 0; i < list.options.length; i++) a.push(list.options[i].value); return a.join('|'); }
     shown.ondblclick = function () { move(shown, hidden); };
     hidden.ondblclick = function () { move(hidden, shown); };
+    // done may come from the page framing this one; the service proxy takes only a function of
+    // this window as its callback.
     window.ColumnSelection_Apply = function (done) {
-        WebAuditReport.WS.SetColumnAppearances('<%= ((WebAuditReport.AuditPage)Page).ReportGuid %>', ids(shown), ids(hidden), done);
+        WebAuditReport.WS.SetColumnAppearances('<%= ((WebAuditReport.AuditPage)Page).ReportGuid %>', ids(shown), ids(hidden), function () { done(); });
     };
 })();
 </script>

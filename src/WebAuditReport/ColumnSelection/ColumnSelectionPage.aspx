@@ -9,8 +9,6 @@
             <Services><asp:ServiceReference Path="~/WebAuditReport/WS.asmx" /></Services>
         </asp:ScriptManager>
         <wa:ColumnSelectionCtrl ID="ColumnSelectionControl" runat="server" />
-        <input type="button" value="OK" onclick="ColumnSelection_Apply(function () { if (window.opener && opener.onUpdateGridClicked) opener.onUpdateGridClicked(); window.close(); });" />
-        <input type="button" value="Cancel" onclick="window.close();" />
     </form>
 </body>
 </html>

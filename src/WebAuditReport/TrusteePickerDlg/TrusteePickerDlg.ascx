@@ -1,14 +1,14 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="WebAuditReport.TrusteePickerDlg.TrusteePickerDlg" %>
 <%@ Register TagPrefix="wa" TagName="TrusteePickerCtrl" Src="~/WebAuditReport/TrusteePickerCtrl/TrusteePickerCtrl.ascx" %>
 <input type="button" value="Trustee filter..." onclick="<%= Dialog1.ClientID %>.Show();" />
-<ComponentArt:Dialog ID="Dialog1" runat="server">
+<Obnevio:DialogEx ID="Dialog1" runat="server" Skin="Gray" Title="Trustee filter" Width="640px">
     <Content>
         <h4><asp:Literal ID="Literal1" runat="server" Text="Select a trustee" /></h4>
         <wa:TrusteePickerCtrl ID="trusteePicker" runat="server" IconPath="../Obnevio/WebAccess/TrusteeIcon.aspx" />
         <button id="SelectButton2" runat="server" type="button" onclick="trusteePickerSelect(this);">Select</button>
         <button id="CancelButton2" runat="server" type="button" onclick="trusteePickerClose(this);">Cancel</button>
     </Content>
-</ComponentArt:Dialog>
+</Obnevio:DialogEx>
 <script type="text/javascript">
     function trusteePickerClose(button) {
         window[button.closest('[data-ca="dlg"]').id].close();
