@@ -12,6 +12,7 @@ using WebAuditReport.ReportCtrl;
 using ComponentArt.Web.UI;
 using AuditRemoting;
 using System.Timers;
+using WebAuditReport.TimezoneConverter;
 
 namespace WebAuditReport
 {
@@ -131,6 +132,25 @@ namespace WebAuditReport
         protected string LocalHelpUrl
         {
             get { return GetLocalHelpUrl(Server); }
+        }
+
+        /// <summary>
+        /// A date range criterion's operand in the words of the date range picker: event_time,
+        /// startdate and enddate ranges are kept in UTC and shown in the display time zone.
+        /// </summary>
+        protected string DescribeInterval(string column, string serialized)
+        {
+            Interval interval = Interval.Deserialize(serialized);
+            if (interval.dro.rangeType == "BYAGE")
+                return string.Format("within the last {0} day(s)", interval.dro.ageInDays);
+            bool zoned = column == "event_time" || column == "startdate" || column == "enddate";
+            DateTime start = zoned ? TimeZoneHelper.ConvertUTCToDisplay(param.TimezoneSettings, interval.start) : interval.start;
+            DateTime end = zoned ? TimeZoneHelper.ConvertUTCToDisplay(param.TimezoneSettings, interval.end) : interval.end;
+            if (interval.dro.rangeType == "BEGINNING")
+                return "beginning from " + start;
+            if (interval.dro.rangeType == "ENDING")
+                return "ending on " + end;
+            return string.Format("in between {0} and {1}", start, end);
         }
     }
 }

@@ -4,7 +4,7 @@
 <%@ Register TagPrefix="wa" TagName="CriteriaOperandInput" Src="~/WebAuditReport/CriteriaOperandInputCtrl.ascx" %>
 <!DOCTYPE html>
 <html>
-<head runat="server"><title>Filters</title></head>
+<head runat="server"><title>Filters</title><link rel="stylesheet" href="report.css" /></head>
 <body>
     <form id="form1" runat="server">
         <asp:ScriptManager ID="ScriptManager1" runat="server">
@@ -14,71 +14,90 @@
         <wa:CriteriaSelector ID="criteriaSelectorCtrl1" runat="server" />
         <wa:CriteriaOperandInput ID="criteriaOperandInputCtrl1" runat="server" />
         <input type="button" value="Add" onclick="addFilter();" />
-        <div id="filters"></div>
+        <ComponentArt:TreeView ID="filterTree" runat="server">
+            <ClientTemplates>
+                <ComponentArt:ClientTemplate ID="RemoveTemplate">## DataItem.get_text() ## <input type="button" value="Remove" onclick="removeFilter('## DataItem.get_parentNode().get_id() ##', '## DataItem.get_id() ##');" /></ComponentArt:ClientTemplate>
+            </ClientTemplates>
+        </ComponentArt:TreeView>
         <script type="text/javascript">
-        // Adds the filter of the three controls with the WS call of its column's type, lists the
-        // report's filters (GetAllConstraints) each with a Remove button, and updates the report
-        // grid when this page sits in the report page.
-        var guid = '<%= ReportGuid %>', ws = WebAuditReport.WS, opId = '<%= criteriaOperandInputCtrl1.ClientID %>';
+        // Adds the filter of the three controls with the WS call of its column's type (a date range
+        // from the DateRangePickerCtrl, as "modify" of the range being edited), removes one from the
+        // tree of filters, and updates the report grid when this page sits in the report page.
+        var guid = '<%= ReportGuid %>', ws = WebAuditReport.WS, opId = '<%= criteriaOperandInputCtrl1.ClientID %>', editId = null;
         var col = document.getElementById('<%= columnSelectorCtrl1.ClientID %>');
         var pred = document.getElementById('<%= criteriaSelectorCtrl1.ClientID %>');
+        var range = document.getElementById(opId + '_dateRange_OuterPanel');
+        var kinds = { RadioRange: 'RANGE', RadioBeginning: 'BEGINNING', RadioEnding: 'ENDING', RadioAge: 'BYAGE' };
         function colType(id) { for (var i = 0; i < col.options.length; i++) if (col.options[i].value == id) return col.options[i].getAttribute('data-type'); }
         function onColumn() {
             pred.selectedIndex = -1;
             for (var i = pred.options.length - 1; i >= 0; i--)
                 if (!(pred.options[i].hidden = pred.options[i].getAttribute('data-col') != col.value)) pred.selectedIndex = i;
-            document.getElementById(opId + '_dates').style.display = colType(col.value) == 'DATETIME' ? '' : 'none';
+            var dates = colType(col.value) == 'DATETIME';
+            range.style.display = dates ? '' : 'none';
+            document.getElementById(opId).style.display = dates ? 'none' : '';
         }
-        // "yyyy-mm-dd[ hh:mm]" in the display time zone, sent as that wall time in UTC
-        function toDate(s) {
-            var m = /^(\d+)-(\d+)-(\d+)(?: (\d+):(\d+))?$/.exec(s), d = new Date(Date.UTC(m[1], m[2] - 1, m[3], m[4] || 0, m[5] || 0));
-            return { isDateValid: true, isTimeValid: !!m[4], date: new Date(Date.UTC(m[1], m[2] - 1, m[3])), time: d, datetime: d, timeString: '' };
+        function picker(n, part) { return range.querySelector('[id$=DateTimePick' + n + '_' + part + ']'); }
+        // One end of the range from picker n: its date and its time box (hh:mm[:ss]), a wall time of
+        // the display time zone sent as that wall time in UTC. An empty or invalid time leaves only
+        // the date valid.
+        function pickedTime(n) {
+            var d = /^(\d+)-(\d+)-(\d+)$/.exec(picker(n, 'PickerCalendar').value), s = picker(n, 'TimePicker1').value;
+            var t = /^(\d{1,2}):(\d{2})(?::(\d{2}))?$/.exec(s.trim());
+            var o = { isDateValid: !!d, isTimeValid: !!t && t[1] < 24 && t[2] < 60 && (t[3] || 0) < 60, timeString: s, date: new Date(0), time: new Date(0), datetime: new Date(0) };
+            if (o.isTimeValid) o.time = new Date(Date.UTC(1970, 0, 1, t[1], t[2], t[3] || 0));
+            if (o.isDateValid) { o.date = new Date(Date.UTC(d[1], d[2] - 1, d[3])); o.datetime = new Date(o.date.getTime() + o.time.getTime()); }
+            return o;
         }
-        function changed() { if (window.parent != window && parent.onUpdateGridClicked) parent.onUpdateGridClicked(); else list(); }
+        // The ClientDateRangeObj of the picker: an ENDING range goes in startTimeObj, since the
+        // service takes the end of such a range from its start.
+        function pickedRange() {
+            var kind = kinds[range.querySelector('input[type=radio]:checked').value], end = pickedTime(2);
+            return { rangeType: kind, startTimeObj: kind == 'ENDING' ? end : pickedTime(1), endTimeObj: end,
+                ageInDays: parseInt(range.querySelector('[id$=AgeTextBox]').value, 10) || 0 };
+        }
+        function showTime(n, o) {
+            var v = o.curValue.toISOString();
+            picker(n, 'PickerCalendar').value = o.isDateValid ? v.slice(0, 10) : '';
+            picker(n, 'TimePicker1').value = o.isTimeValid ? v.slice(11, 19) : '';
+        }
+        function changed() { if (window.parent != window && parent.onUpdateGridClicked) parent.onUpdateGridClicked(); else location.reload(); }
         function addFilter() {
             var v = document.getElementById(opId).value, id = new Date().getTime() % 1000000000, type = colType(col.value);
-            if (type == 'DATETIME') {
-                var range = document.getElementById(opId + '_range').value;
-                ws.ModifyDateRangeConstraints(guid, 'add', col.value, pred.value, id, { rangeType: range,
-                    startTimeObj: range == 'BYAGE' ? {} : toDate(v), endTimeObj: range == 'RANGE' ? toDate(document.getElementById(opId + '_end').value) : {},
-                    ageInDays: range == 'BYAGE' ? parseInt(v, 10) : 0 }, changed);
-            }
+            if (type == 'DATETIME')
+                ws.ModifyDateRangeConstraints(guid, editId == null ? 'add' : 'modify', col.value, pred.value, editId == null ? id : editId, pickedRange(), changed);
             else if (type == 'TRUSTEE')
                 ws.ModifyTrusteeConstraintsByName(guid, 'add', col.value, pred.value, id, v, false, changed);
             else
                 ws.ModifyConstraints(guid, 'add', col.value, pred.value, id, v, false, changed);
         }
-        function removeFilter(f, id) {
-            var type = colType(f.colId);
-            if (type == 'DATETIME') ws.ModifyDateRangeConstraints(guid, 'remove', f.colId, f.predId, id, null, changed);
-            else if (type == 'TRUSTEE') ws.ModifyTrusteeConstraints(guid, 'remove', f.colId, f.predId, id, [], false, changed);
-            else ws.ModifyConstraints(guid, 'remove', f.colId, f.predId, id, null, false, changed);
+        // parent: the criterion's node id "<column>|<predicate>"; id: the operand's.
+        function removeFilter(parent, id) {
+            var p = parent.split('|'), type = colType(p[0]);
+            id = parseInt(id, 10);
+            if (type == 'DATETIME') ws.ModifyDateRangeConstraints(guid, 'remove', p[0], p[1], id, null, changed);
+            else if (type == 'TRUSTEE') ws.ModifyTrusteeConstraints(guid, 'remove', p[0], p[1], id, [], false, changed);
+            else ws.ModifyConstraints(guid, 'remove', p[0], p[1], id, null, false, changed);
         }
-        function text(dro) {
-            function t(o) { return o.isDateValid ? o.curValue.toISOString().slice(0, 16).replace('T', ' ') : ''; }
-            return dro.rangeType == 'BYAGE' ? dro.ageInDays : dro.rangeType + ' ' + t(dro.startTimeObj) + ' ' + t(dro.endTimeObj);
-        }
-        function list() {
+        function OnDeleteDate(parent, id) { removeFilter(parent, id); }
+        // Loads the range into the picker; the next Add sends it back as "modify" with its id.
+        function OnEditDate(parent, id) {
             ws.GetAllConstraints(guid, function (filters) {
-                var out = document.getElementById('filters');
-                out.innerHTML = '';
                 filters.forEach(function (f) {
-                    var dates = colType(f.colId) == 'DATETIME';
-                    for (var i = 0; i < f.operands.length; i += dates ? 2 : 1) {
-                        var div = document.createElement('div'), b = document.createElement('input');
-                        div.textContent = f.colDisplayName + ' ' + f.predDisplayName + ' ' + (dates ? text(f.operands[i]) : f.operands[i].val) + ' ';
-                        b.type = 'button';
-                        b.value = 'Remove';
-                        b.onclick = removeFilter.bind(null, f, dates ? f.operands[i + 1] : f.operands[i].id);
-                        div.appendChild(b);
-                        out.appendChild(div);
-                    }
+                    if (f.colId + '|' + f.predId != parent || f.operands[1] != id) return;
+                    var dro = f.operands[0];
+                    col.value = f.colId;
+                    onColumn();
+                    for (var k in kinds) if (kinds[k] == dro.rangeType) range.querySelector('input[value=' + k + ']').checked = true;
+                    range.querySelector('[id$=AgeTextBox]').value = dro.ageInDays;
+                    showTime(1, dro.startTimeObj);
+                    showTime(2, dro.endTimeObj);
+                    editId = parseInt(id, 10);
                 });
             });
         }
-        col.onchange = onColumn;
+        col.onchange = function () { editId = null; onColumn(); };
         onColumn();
-        list();
         </script>
     </form>
 </body>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using WebAuditReport.TimezoneConverter;
 
 namespace WebAuditReport
 {
@@ -47,21 +46,6 @@ namespace WebAuditReport
                             Server.HtmlEncode(lString.localize(crit.Name)), string.Join(", ", values.ToArray()));
                     }
             return sb.Append("</table>").ToString();
-        }
-
-        /// <summary>
-        /// The range as the report shows its times: event_time, startdate and enddate ranges are
-        /// kept in UTC and shown in the display time zone.
-        /// </summary>
-        private string DescribeInterval(string column, string serialized)
-        {
-            Interval interval = Interval.Deserialize(serialized);
-            if (interval.dro.rangeType == "BYAGE")
-                return interval.dro.ageInDays.ToString();
-            if (column == "event_time" || column == "startdate" || column == "enddate")
-                return string.Format("{0} - {1}", TimeZoneHelper.ConvertUTCToDisplay(param.TimezoneSettings, interval.start),
-                    TimeZoneHelper.ConvertUTCToDisplay(param.TimezoneSettings, interval.end));
-            return string.Format("{0} - {1}", interval.start, interval.end);
         }
     }
 }

@@ -1,6 +1,8 @@
 // Stand-in for the outside UI library ComponentArt.Web.UI (a rendering library replaced with plain
-// HTML, no look): a date field and a tree that only holds client templates.
+// HTML, no look): a date field and a tree of nodes.
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Web;
 using System.Web.UI;
@@ -48,14 +50,69 @@ namespace ComponentArt.Web.UI
         }
     }
 
-    /// <summary>Only keeps client templates; renders nothing.</summary>
-    public class TreeView : Control
+    public class TreeViewNode
+    {
+        public string ID { get; set; }
+
+        public string Text { get; set; }
+
+        public string ClientTemplateId { get; set; }
+
+        public List<TreeViewNode> Nodes { get; } = new List<TreeViewNode>();
+    }
+
+    /// <summary>
+    /// Renders its Nodes as nested lists: &lt;li data-id=ID data-t=Text&gt; holding the Text, or
+    /// the node's client template, filled in the browser with DataItem the node (get_text(),
+    /// get_id(), get_parentNode()).
+    /// </summary>
+    public class TreeView : WebControl
     {
         [PersistenceMode(PersistenceMode.InnerProperty)]
         public ClientTemplateCollection ClientTemplates { get; } = new ClientTemplateCollection();
 
+        public List<TreeViewNode> Nodes { get; } = new List<TreeViewNode>();
+
         protected override void Render(HtmlTextWriter writer)
         {
+            ClientScript.EnsureRuntime(writer);
+            Hashtable templates = new Hashtable();
+            foreach (ClientTemplate template in ClientTemplates)
+            {
+                templates[template.ID] = template.GetContent();
+            }
+            ClientScript.Attr(writer, "id", ClientID);
+            ClientScript.Attr(writer, "data-ca", "tree");
+            ClientScript.Attr(writer, "data-tpls", ClientScript.Json(templates));
+            writer.RenderBeginTag(HtmlTextWriterTag.Div);
+            RenderNodes(writer, Nodes);
+            writer.RenderEndTag();
+        }
+
+        private void RenderNodes(HtmlTextWriter writer, List<TreeViewNode> nodes)
+        {
+            if (nodes.Count == 0)
+            {
+                return;
+            }
+            writer.RenderBeginTag(HtmlTextWriterTag.Ul);
+            foreach (TreeViewNode node in nodes)
+            {
+                ClientScript.Attr(writer, "data-id", node.ID);
+                ClientScript.Attr(writer, "data-t", node.Text);
+                writer.RenderBeginTag(HtmlTextWriterTag.Li);
+                if (ClientTemplates.Find(node.ClientTemplateId) != null)
+                {
+                    writer.Write("<span data-ct=\"{0}\"></span>", HttpUtility.HtmlAttributeEncode(node.ClientTemplateId));
+                }
+                else
+                {
+                    writer.WriteEncodedText(node.Text ?? "");
+                }
+                RenderNodes(writer, node.Nodes);
+                writer.RenderEndTag();
+            }
+            writer.RenderEndTag();
         }
     }
 }

@@ -10,12 +10,14 @@ using System.Web.UI;
 namespace ComponentArt.Web.UI
 {
     /// <summary>
-    /// Writes the page's script once per request. Controls mark themselves with data-ca="grid|cb|dlg";
-    /// CA.init(rootOrId) makes window[id] the client object of each such element (also run after
-    /// every callback), CA.fire(name, sender, args) calls a handler given by name ("f" or "obj.m").
+    /// Writes the page's script once per request. Controls mark themselves with
+    /// data-ca="grid|cb|dlg|tree"; CA.init(rootOrId) makes window[id] the client object of each
+    /// such element (also run after every callback), CA.fire(name, sender, args) calls a handler
+    /// given by name ("f" or "obj.m").
     /// Elements with data-ct="templateId" get the template text from the nearest data-tpls map with
     /// each "## expr ##" replaced by expr evaluated with Parent (the control's client object) and
-    /// DataItem (the row of the closest tr, from its data-row JSON; for a heading cell the column).
+    /// DataItem (the row of the closest tr, from its data-row JSON; for a heading cell the column;
+    /// in a tree the node of the closest li, from its data-id and data-t).
     /// </summary>
     internal static class ClientScript
     {
@@ -31,10 +33,12 @@ function fire(h,s,e){if(h)try{return new Function('s','e','return '+h+'(s,e);')(
 function req(m,u,b,f){var x=new XMLHttpRequest();x.open(m,u);if(b!=null)x.setRequestHeader('Content-Type','application/x-www-form-urlencoded');
 x.onload=function(){if(x.status==200)f(x.responseText);else if(window.console)console.error('callback failed: '+x.status);};x.send(b);}
 function here(){return location.href.replace(/#.*/,'');}
+function node(li){return li&&{get_text:function(){return li.getAttribute('data-t');},get_id:function(){return li.getAttribute('data-id');},
+get_parentNode:function(){return node(li.parentNode.closest('li[data-id]'));}};}
 function draw(r,P){var T=JSON.parse(r.getAttribute('data-tpls')||'{}');[].forEach.call(r.querySelectorAll('[data-ct]'),function(e){
-var t=T[e.getAttribute('data-ct')];if(t==null||e.closest('[data-tpls]')!=r)return;var h=e.getAttribute('data-h'),f=e.getAttribute('data-f'),tr=e.closest('tr');
+var t=T[e.getAttribute('data-ct')];if(t==null||e.closest('[data-tpls]')!=r)return;var h=e.getAttribute('data-h'),f=e.getAttribute('data-f'),tr=e.closest('tr'),li=e.closest('li[data-id]');
 var D=h!=null?{HeadingText:h,DataField:f,get_text:function(){return h;},get_value:function(){return f;},GetMember:function(){return mem(h);}}
-:{GetMember:function(n){return mem(row(tr)[n]);}};e.innerHTML=fill(t,P,D);});}
+:li?node(li):{GetMember:function(n){return mem(row(tr)[n]);}};e.innerHTML=fill(t,P,D);});}
 function G(){}
 G.prototype={load:function(e){var a=function(n){return +e.getAttribute('data-'+n);};this.el=e;this.uid=e.getAttribute('data-uid');
 this.CurrentPageIndex=a('page');this.PageCount=a('pagecount');this.RecordCount=a('records');this.PageSize=a('pagesize');this.cp=e.hasAttribute('data-cp');this.show();},
@@ -55,7 +59,9 @@ req('POST',here(),b.toString(),function(t){var e=document.getElementById(me.el.i
 function D(){}
 D.prototype={load:function(e){this.el=e;this.os=e.getAttribute('data-show');this.oc=e.getAttribute('data-close');this.IsShowing=e.style.display!='none';},
 Show:function(){this.el.style.display='block';this.IsShowing=true;fire(this.os,this);},close:function(){this.el.style.display='none';this.IsShowing=false;fire(this.oc,this);}};
-var K={grid:G,cb:B,dlg:D};
+function V(){}
+V.prototype={load:function(e){draw(e,this);}};
+var K={grid:G,cb:B,dlg:D,tree:V};
 function init(x){var r=typeof x=='string'?document.getElementById(x):x;if(!r)return;[r].concat([].slice.call(r.querySelectorAll('[data-ca]'))).forEach(function(e){
 var k=K[e.getAttribute('data-ca')],o=window[e.id];if(!k)return;if(!(o instanceof k))o=window[e.id]=new k();o.load(e);});}
 window.CA={init:init,fire:fire,hs:function(th){var g=th.closest('[data-ca=grid]'),f=th.getAttribute('data-f');if(g&&f)window[g.id].Sort(f);}};

@@ -123,7 +123,7 @@ namespace WebAuditReport.Tests
             Assert.Contains("Time zone: Browser time (UTC-05:00)<br/>", html);
             Assert.Contains("<b>Selected events: </b>Domain authentication, Domain account association, Group membership change<br/>", html);
             // the range as entered, in the display zone
-            Assert.Contains("<tr><td>Time</td><td>is in date range</td><td>" + new DateTime(2026, 3, 1) + " - " + new DateTime(2026, 3, 8) + "</td></tr>", html);
+            Assert.Contains("<tr><td>Time</td><td>is in date range</td><td>in between " + new DateTime(2026, 3, 1) + " and " + new DateTime(2026, 3, 8) + "</td></tr>", html);
             Assert.Contains("<tr><td>User</td><td>name is like</td><td>EXAMPLE\\%</td></tr>", html);
             Assert.Contains("<tr><th>User</th><th>Security action</th><th>Time</th><th>Event type</th></tr>", html);
             Assert.Contains("<tr><td class=Alt>EXAMPLE\\alice</td><td class=Alt>Access granted</td><td class=Alt>"
