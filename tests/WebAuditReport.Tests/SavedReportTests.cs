@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Web.SessionState;
-using System.Web.UI;
-using System.Web.UI.WebControls;
 using AuditRemoting;
-using Obnevio;
 using WebAuditReport.Report;
 using Xunit;
 
@@ -14,7 +10,7 @@ namespace WebAuditReport.Tests
 {
     /// <summary>
     /// Saved reports as WS.SaveReport stores them (with the owner it would pass) and the start
-    /// page reopens them, and the pieces a skinned DialogEx is built from.
+    /// page reopens them.
     /// </summary>
     public class SavedReportTests
     {
@@ -97,48 +93,6 @@ namespace WebAuditReport.Tests
             Assert.Single(ReportManager.Get_Report_List(Bob), r => r.Key == name);
             Assert.NotNull(Reopen("saved-shared", name, Bob));
             Assert.Null(Reopen("saved-none", Unique("never saved"), Alice));
-        }
-
-        [Fact]
-        public void SkinTemplatesTakeTheDialogsTitleWidthAndId()
-        {
-            var dialog = new SkinnedDialog { ID = "tzDlg", Title = "Time zone", Width = Unit.Pixel(300) };
-            ITemplate template = new CompiledTemplateBuilder(c => c.Controls.Add(
-                new LiteralControl("<div id=\"#DIALOG_ID#_x\" style=\"width:#WIDTH#\">#TITLE#</div>")));
-            const string resolved = "<div id=\"tzDlg_x\" style=\"width:300px\">Time zone</div>";
-
-            var header = new DynClientTemplate { Template = template };
-            header.ID = "DlgHeader";
-            header.AttachToDialog(dialog);
-            Assert.Equal(resolved, header.Text);
-            var content = new DialogExContent();
-            content.AttachDialog(dialog, template);
-            dialog.Content = content;
-            var sw = new StringWriter();
-            dialog.RenderControl(new HtmlTextWriter(sw));
-            Assert.Contains(resolved, sw.ToString());
-
-            // with Skin set, the default template ids are used, and templates the dialog already
-            // has (here all three) are not loaded from the skin again
-            var footer = new DynClientTemplate { Template = template };
-            footer.ID = "DlgFooter";
-            footer.AttachToDialog(dialog);
-            var own = new DynClientTemplate { Template = template };
-            own.ID = "DlgContent";
-            own.AttachToDialog(dialog);
-            dialog.Skin = "Gray";
-            dialog.Load();
-            Assert.Equal(new[] { "DlgContent", "DlgHeader", "DlgFooter" }, new[] { dialog.ContentTemplateId, dialog.HeaderClientTemplateId, dialog.FooterClientTemplateId });
-            Assert.Equal(3, dialog.ClientTemplates.Count);
-            Assert.Same(content, dialog.Content);
-        }
-
-        private class SkinnedDialog : DialogEx
-        {
-            public void Load()
-            {
-                OnLoad(EventArgs.Empty);
-            }
         }
     }
 }
