@@ -14,30 +14,11 @@ namespace ComponentArt.Web.UI
     }
 
     /// <summary>
-    /// A dialog body: a control that is its own ITemplate (instantiating it adds the control), and
-    /// that instantiates its Content template into itself when Content is set. Not a naming
-    /// container, so content moved into it keeps its IDs.
+    /// A dialog body: a control that is its own ITemplate (instantiating it adds the control). Not
+    /// a naming container, so content moved into it keeps its IDs.
     /// </summary>
     public class DialogContent : Control, ITemplate
     {
-        private ITemplate m_content;
-
-        [PersistenceMode(PersistenceMode.InnerProperty)]
-        [TemplateInstance(TemplateInstance.Single)]
-        public ITemplate Content
-        {
-            get { return m_content; }
-            set
-            {
-                m_content = value;
-                Controls.Clear();
-                if (value != null)
-                {
-                    value.InstantiateIn(this);
-                }
-            }
-        }
-
         public void InstantiateIn(Control container)
         {
             container.Controls.Add(this);
