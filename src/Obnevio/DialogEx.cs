@@ -41,15 +41,18 @@ namespace Obnevio
         protected override void OnInit(System.EventArgs e)
         {
             base.OnInit(e);
-            OnLoad(e);
+            if (m_Skin != null && m_Skin.Length > 0)
+            {
+                ApplySkin(Skin);
+            }
         }
 
         /// <summary>
-        /// base.OnLoad is not called here. The skin is applied once; ContentEx is set only when
-        /// content gets loaded.
+        /// The skin is applied once; ContentEx is set only when content gets loaded.
         /// </summary>
         protected override void OnLoad(System.EventArgs e)
         {
+            base.OnLoad(e);
             if (m_Skin != null && m_Skin.Length > 0 && ContentEx == null)
             {
                 ApplySkin(Skin);

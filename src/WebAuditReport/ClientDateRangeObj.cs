@@ -73,6 +73,7 @@ namespace WebAuditReport
         
         private Int32 m_uid;
         private String m_columnName;
+        private static readonly Random s_uidRandom = new Random();
 
         public DateTime start
         {
@@ -93,6 +94,10 @@ namespace WebAuditReport
             {
                 return m_columnName;
             }
+            set
+            {
+                m_columnName = value;
+            }
         }
 
         public Int32 uid
@@ -108,12 +113,13 @@ namespace WebAuditReport
         }
 
         /// <summary>
-        /// The uid is random, so equal uids are unlikely but not ruled out.
+        /// The uid is random, from one generator for all intervals, so equal uids are unlikely but
+        /// not ruled out.
         /// </summary>
         public Interval()
         {
             dro = new ClientDateRangeObj();
-            uid = new Random().Next();
+            lock (s_uidRandom) uid = s_uidRandom.Next();
             m_columnName = "event_time";
         }
 

@@ -171,9 +171,11 @@ namespace WebAuditReport
         /// <param name="field">Column name of this criterion.</param>
         public Criterion(CriterionType type, String field)
         {
-            // The definition comes from the shared WholeCriteria lookup by type, and is not a copy
-            // per criterion.
+            // The definition comes from the shared WholeCriteria lookup by type; a trustee
+            // definition holds this criterion's selected users, so it is a copy per criterion.
             CriterionDef BestDefinition = WholeCriteria.Find(type);
+            if (BestDefinition is CriterionDefTrustees)
+                BestDefinition = new CriterionDefTrustees(type, BestDefinition.name, BestDefinition.op, BestDefinition.negate);
             this.definition = BestDefinition;
             this.field = field;
         }

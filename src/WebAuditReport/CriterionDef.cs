@@ -5,7 +5,8 @@ using System.Globalization;
 namespace WebAuditReport
 {
     /// <summary>
-    /// The definition of one kind of criterion, shared by every criterion of that type: its
+    /// The definition of one kind of criterion, shared by every criterion of that type (a trustee
+    /// one is copied per criterion, since it holds the criterion's selected users): its
     /// resource name and the SQL format of one operand, e.g. "{0} &lt; {1}" where {0} is the
     /// field and {1} a positional "?" placeholder.
     /// </summary>

@@ -47,12 +47,14 @@ namespace WebAuditReport {
             // must provide.
             DisplayCalendar.PopUpExpandControlId = this.ClientID + "_outerdiv";
 
-            // Runs on every load, so a postback resets both calendars to InitialDate.
-            PickerCalendar.SelectedDate = InitialDate;
-            PickerCalendar.VisibleDate = InitialDate;
+            // On the first load only, so a postback keeps the date the user picked.
+            if (!IsPostBack) {
+                PickerCalendar.SelectedDate = InitialDate;
+                PickerCalendar.VisibleDate = InitialDate;
 
-            DisplayCalendar.SelectedDate = InitialDate;
-            DisplayCalendar.VisibleDate = InitialDate;     
+                DisplayCalendar.SelectedDate = InitialDate;
+                DisplayCalendar.VisibleDate = InitialDate;     
+            }
         }
     }
 }

@@ -20,7 +20,7 @@ namespace WebAuditReport
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            // The pickers default to the last 14 days, reset on every load, postbacks included.
+            // The pickers default to the last 14 days; they take it on the first load only.
             this.DateTimePick1.InitialDate = DateTime.Now.AddDays(-14);
             this.DateTimePick2.InitialDate = DateTime.Now;
 

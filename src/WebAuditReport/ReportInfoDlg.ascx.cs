@@ -35,15 +35,20 @@ namespace WebAuditReport {
 
         public static int DefaultReportColumnWidth = 150;
 
-        private static WebAuditDataSet _ds;     // the dataset
+        private static volatile WebAuditDataSet _ds;     // the dataset
+        private static readonly object _dsLock = new object();
         /// <summary>
-        /// Loaded on first use from App_Data\webaudit.xml, with no lock, so concurrent first
-        /// requests can each start a load.
+        /// Loaded on first use from App_Data\webaudit.xml, once, under a lock; it is published only
+        /// when fully read, and a failed read leaves it to the next request.
         /// </summary>
         public static WebAuditDataSet ds {      // this will lazy-intialize
             get {
                 if (_ds == null) {
-                    InitDS();
+                    lock (_dsLock) {
+                        if (_ds == null) {
+                            InitDS();
+                        }
+                    }
                 }
                 return _ds;
             }
@@ -71,8 +76,9 @@ namespace WebAuditReport {
 
         // startup -- read data from XML file and intialize dataset
         private static void InitDS() {
-            _ds = new WebAuditDataSet();
-            LoadDSFromXml();
+            WebAuditDataSet ds = new WebAuditDataSet();
+            LoadDSFromXml(ds);
+            _ds = ds;
         }
 
         private static string DatasetXmlPath {
@@ -80,8 +86,8 @@ namespace WebAuditReport {
             get { return AppPath + XmlDataSetFile; }
         }
 
-        private static void LoadDSFromXml() {
-            _ds.ReadXml(DatasetXmlPath);
+        private static void LoadDSFromXml(WebAuditDataSet ds) {
+            ds.ReadXml(DatasetXmlPath);
         }
     }
 }

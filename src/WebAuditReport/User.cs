@@ -17,7 +17,7 @@ namespace WebAuditReport
         {
             type = UserType.OBNEVIO_USER;
             // Random ids can collide; they are not guaranteed to be unique.
-            id = rand.Next(); //cheeseball semi-unique key.
+            lock (rand) id = rand.Next(); //cheeseball semi-unique key.
         }
 
         public User( string name)

@@ -213,14 +213,15 @@ namespace WebAuditReport
                         int index = param.selectedIntervals.FindIndex(u => u.uid == nodeID);
                         if (index != -1)
                         {
-                            // Find returns null for an unknown column, and then set.Find throws.
-                            // SyncAdvancedDateSetting checks both lookups, but this path does not.
+                            // Find returns null for an unknown column; such an interval has no
+                            // criterion to clear, as SyncAdvancedDateSetting skips it too.
                             CriterionSet set = param.criteria.Find(param.selectedIntervals[index].ColumnName);
-                            Criterion dateRangeCrit = set.Find(CriterionType.IN_DATE_RANGE);
+                            Criterion dateRangeCrit = set == null ? null : set.Find(CriterionType.IN_DATE_RANGE);
                             // All operands of the date-range criterion are cleared, not only the
                             // one for this node. The sync below then rebuilds the operands for the
                             // intervals that remain.
-                            dateRangeCrit.ClearOperands();
+                            if (dateRangeCrit != null)
+                                dateRangeCrit.ClearOperands();
                             param.selectedIntervals.RemoveAt(index);
                         }
                         break;
@@ -686,14 +687,12 @@ namespace WebAuditReport
                 // This snapshot must be taken before event selection changes, because the
                 // available columns depend on which events are selected.
                 List<String> selectedCols = GetCurrentlySelectedColumn(rData);
-                bool isCommonGroup = false;
                 foreach (String id in IDs)
                 {
+                    // reset for each id, so the first group is skipped for every id
+                    bool isCommonGroup = false;
                     foreach (EventGroupOption egroup in rData.options)
                     {
-                        // The flag is set once and never reset, so only the very first group
-                        // visited, on the first id, is skipped. For the second and later ids the
-                        // first group is scanned as well.
                         if (!isCommonGroup) { isCommonGroup = true; continue; } // the first group is "common events"
                         foreach (EventOption ev in egroup.events)
                         {

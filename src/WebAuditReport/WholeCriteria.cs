@@ -7,7 +7,8 @@ namespace WebAuditReport
 {
     /// <summary>
     /// The criteria of a report: one CriterionSet per constrainable column. The definitions are
-    /// shared by all reports, one per criterion type.
+    /// shared by all reports, one per criterion type, but for the trustee ones, which each
+    /// criterion copies.
     /// </summary>
     public class WholeCriteria
     {
@@ -147,7 +148,7 @@ namespace WebAuditReport
                     }
                     DisplayFilterType filterType = cset.DataField.DisplayFilter == null ? DisplayFilterType.NULL : cset.DataField.DisplayFilter.type;
                     string clause = c.GetSqlClause(filterType, queryStringParameters, cset.DataField.GetWhereArgument());
-                    // the definition is shared by all reports: its users are only lent for this clause
+                    // the criterion's users are only lent for this clause
                     if (trustees)
                         c.SelectedUsers = null;
                     if (clause.Length > 0)

@@ -291,8 +291,8 @@ namespace WebAuditReport
                     foreach (AuditRemoting.TrusteeInfo ti in remoteObject.GetDeniedTrustees(repositoryName))
                     {
                         string s = string.Format("{0}\\{1}", ti.Domain, ti.TrusteeName);
-                        // Stops at the first denied match; only a denied user entry removes
-                        // access, a denied group leaves it.
+                        // Stops at the first denied user entry, which removes access; a denied
+                        // group leaves it, and the entries after it are still checked.
                         if (!anonymous && user.IsInRole(s))
                         {
                             if (!ti.isUser)
@@ -303,9 +303,8 @@ namespace WebAuditReport
                             else // user is in the Denied list
                             {
                                 l.Remove(repositoryName);
+                                break; // exit foreach loop to check denied trustees of repositoryName
                             }
-
-                            break; // exit foreach loop to check denied trustees of repositoryName
                         }
                     } // end of checking denied list for repositoryName
                 }

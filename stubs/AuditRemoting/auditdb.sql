@@ -77,6 +77,7 @@ INSERT INTO server.repository_trustees VALUES
     ('Corporate', 'EXAMPLE', 'alice', true, true),
     ('Legal', 'EXAMPLE', 'Auditors', false, true),
     ('Legal', 'EXAMPLE', 'dave', true, true),
+    ('Legal', 'EXAMPLE', 'Auditors', false, false),
     ('Legal', 'EXAMPLE', 'bob', true, false);
 
 INSERT INTO server.repository_users VALUES
@@ -167,8 +168,6 @@ BEGIN
 
         CREATE FUNCTION to_nchar(timestamp, text) RETURNS text
             LANGUAGE sql IMMUTABLE AS 'SELECT pg_catalog.to_char($1, $2)';
-        CREATE FUNCTION to_timestamp(text) RETURNS timestamp
-            LANGUAGE sql STABLE AS 'SELECT pg_catalog.to_timestamp($1, ''DD-MON-YYYY HH24:MI:SS'')::timestamp';
         CREATE FUNCTION bitand(bigint, bigint) RETURNS bigint
             LANGUAGE sql IMMUTABLE AS 'SELECT $1 & $2';
     END LOOP;

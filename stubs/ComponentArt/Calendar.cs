@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Globalization;
 using System.Web;
 using System.Web.UI;
@@ -17,9 +18,10 @@ namespace ComponentArt.Web.UI
 
     /// <summary>
     /// &lt;input type="date" id=ClientID name=UniqueID value=SelectedDate&gt;; on change it calls
-    /// ClientEvents.SelectionChanged with (the input element, null).
+    /// ClientEvents.SelectionChanged with (the input element, null). A posted date becomes
+    /// SelectedDate again.
     /// </summary>
-    public class Calendar : WebControl
+    public class Calendar : WebControl, IPostBackDataHandler
     {
         public int CultureId { get; set; }
 
@@ -34,6 +36,20 @@ namespace ComponentArt.Web.UI
         public DateTime VisibleDate { get; set; }
 
         public CalendarClientEvents ClientEvents { get; } = new CalendarClientEvents();
+
+        bool IPostBackDataHandler.LoadPostData(string postDataKey, NameValueCollection postCollection)
+        {
+            DateTime date;
+            if (DateTime.TryParseExact(postCollection[postDataKey], "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out date))
+            {
+                SelectedDate = VisibleDate = date;
+            }
+            return false;
+        }
+
+        void IPostBackDataHandler.RaisePostDataChangedEvent()
+        {
+        }
 
         protected override void Render(HtmlTextWriter writer)
         {

@@ -58,6 +58,13 @@ namespace WebAuditReport.Tests
         }
 
         [Fact]
+        public void IntervalKeepsItsColumnWhenSerialized()
+        {
+            var interval = new Interval(new ClientDateRangeObj { rangeType = "BYAGE", ageInDays = 3 }, "startdate");
+            Assert.Equal("startdate", Interval.Deserialize(interval.Serialize()).ColumnName);
+        }
+
+        [Fact]
         public void TrusteeCriteriaTakeTheirUsersAndNegate()
         {
             var p = WebSession.NewReport("crit-trustees", "Corporate");
@@ -72,6 +79,18 @@ namespace WebAuditReport.Tests
             var r = p.getRemotableOverallReportParams();
             Assert.Equal("(NOT trustee IN ('EXAMPLE\\bob') AND (NOT (trustee = ?)))", r.CriteriaSql);
             Assert.Equal("EXAMPLE\\bob", r.CriteriaParameters["param1"]);
+        }
+
+        [Fact]
+        public void TrusteeCriteriaOfOneTypeKeepTheirOwnUsers()
+        {
+            var alice = new User("EXAMPLE\\alice") { type = UserType.DOMAIN_USER };
+            var bob = new User("EXAMPLE\\bob") { type = UserType.DOMAIN_USER };
+            var byUser = new Criterion(CriterionType.LIKE_TRUSTEE, "trustee") { SelectedUsers = new List<User> { alice } };
+            var byGroup = new Criterion(CriterionType.LIKE_TRUSTEE, "group_name") { SelectedUsers = new List<User> { bob } };
+            var qsp = new Dictionary<string, object>();
+            Assert.Equal("trustee IN ('EXAMPLE\\alice')", byUser.GetSqlClause(DisplayFilterType.NULL, qsp, "trustee"));
+            Assert.Equal("group_name IN ('EXAMPLE\\bob')", byGroup.GetSqlClause(DisplayFilterType.NULL, qsp, "group_name"));
         }
     }
 }

@@ -1,4 +1,6 @@
+using System;
 using System.Text.RegularExpressions;
+using Obnevio;
 using Xunit;
 
 namespace WebAuditReport.Tests
@@ -48,6 +50,29 @@ namespace WebAuditReport.Tests
             form["rptctrl$PostBackEvent"] = "Refresh";
             html = session.Post(session.Address.PathAndQuery.Substring(session.Address.PathAndQuery.LastIndexOf('/') + 1), form);
             Assert.Contains("<option value=\"EXAMPLE\">EXAMPLE</option>", html);
+        }
+
+        [Fact]
+        public void DialogRaisesItsLoadEvent()
+        {
+            var dialog = new DialogEx();
+            bool loaded = false;
+            dialog.Load += delegate { loaded = true; };
+            typeof(System.Web.UI.Control).GetMethod("OnLoad", WebSession.Hidden).Invoke(dialog, new object[] { EventArgs.Empty });
+            Assert.True(loaded);
+        }
+
+        [Fact]
+        public void DatePickerKeepsThePickedDateAcrossAPostback()
+        {
+            var session = new HostSession();
+            OpenReport(session);
+            string filters = "CriteriaModify.aspx?" + session.Address.Query.TrimStart('?');
+            var form = HostSession.HiddenFields(session.Get(filters));
+            form["criteriaOperandInputCtrl1$dateRange$rangeType"] = "RadioRange";
+            form["criteriaOperandInputCtrl1$dateRange$DateTimePick1$PickerCalendar"] = "2026-03-02";
+            string html = session.Post(filters, form);
+            Assert.Matches(@"id=""criteriaOperandInputCtrl1_dateRange_DateTimePick1_PickerCalendar""[^>]*value=""2026-03-02""", html);
         }
     }
 }

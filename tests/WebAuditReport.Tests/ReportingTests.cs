@@ -70,6 +70,7 @@ namespace WebAuditReport.Tests
             WebSession.Start("");
             Assert.Equal(new[] { "Corporate", "Legal" }, Visible(null));
             Assert.Equal(new[] { "Corporate", "Legal" }, Visible("EXAMPLE\\alice", "EXAMPLE\\Auditors"));
+            // Legal denies the group Auditors before bob himself
             Assert.Equal(new[] { "Corporate" }, Visible("EXAMPLE\\bob", "EXAMPLE\\Auditors"));
             Assert.Equal(new[] { "Legal" }, Visible("EXAMPLE\\dave", "EXAMPLE\\Clerks"));
             Assert.Empty(Visible("EXAMPLE\\carol", "EXAMPLE\\Clerks"));

@@ -145,10 +145,11 @@ namespace WebAuditReport.Tests
             Assert.Equal("jdoe", p.selectedUsers.Single().name);
             var dro = new ClientDateRangeObj { rangeType = "ENDING", startTimeObj = At(1, 5, -1) };
             Assert.True(ws.ModifyDateRangeConstraints(g, "add", "no_such_col", D, 9, dro));
-            Assert.Throws<NullReferenceException>(() => ws.ModifyDateRangeConstraints(g, "remove", "no_such_col", "", 9, null));
+            Assert.True(ws.ModifyDateRangeConstraints(g, "remove", "no_such_col", "", 9, null));
+            Assert.Empty(p.selectedIntervals);
             Assert.Throws<FormatException>(() => ws.StoreChartPreferences(g, new[] { "trustee", "", "x", "0" }));
             Trace.Listeners.Remove(log);
-            foreach (string error in new[] { "Unexpected user type.", "NullReferenceException", "FormatException" })
+            foreach (string error in new[] { "Unexpected user type.", "FormatException" })
                 Assert.Contains(error, text.ToString());
         }
     }

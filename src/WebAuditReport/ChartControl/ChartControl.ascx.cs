@@ -511,7 +511,7 @@ namespace WebAuditReport.ChartControl
                 }
                 else
                 {
-                    xCol = string.Format(@"to_timestamp(to_nchar({0} + INTERVAL '{1}' MINUTE, 'DD-MON-YYYY HH24') || ':00:00')"
+                    xCol = string.Format(@"to_timestamp(to_nchar({0} + INTERVAL '{1}' MINUTE, 'DD-MON-YYYY HH24') || ':00:00', 'DD-MON-YYYY HH24:MI:SS')"
                         , xAxisCol.FieldID
                         , (int)(60.0 * (param.TimezoneSettings.BrowserTimezoneOffset)));
                 }

@@ -33,8 +33,7 @@ namespace WebAuditReport.ChartControl
                 else
                 {
                     int colPos = s.IndexOf(';', i);
-                    // colPos > 0 rather than >= 0, so a ';' at index 0 counts as not found.
-                    if (colPos > 0)
+                    if (colPos >= 0)
                     {
                         string val = s.Substring(i, (colPos - i));
                         yield return val;

@@ -523,6 +523,7 @@ namespace WebAuditReport.ReportCtrl
                 }
                 else if (page.param.DataDescriptor.dfm.FindFromID(sColName) != null
                     && page.param.DataDescriptor.dfm.FindFromID(sColName).type == DataFieldType.DATETIME
+                    && page.param.DataDescriptor.dfm.FindFromID(sColName).DisplayFilter != null
                     && page.param.DataDescriptor.dfm.FindFromID(sColName).DisplayFilter.type == DisplayFilterType.DATE)
                 {
                     // use temp formatting until display filter implemented.  use datetime for sorting
@@ -818,6 +819,10 @@ namespace WebAuditReport.ReportCtrl
                         {
                             csvRow.AppendFormat("\"{0}\"", row[i].ToString().Replace("\"", "\"\""));
                         }
+
+                        // an empty event time still has its time zone cell under the heading
+                        if (colname == "event_time" && !(row[i] is DateTime) && this.m_displayTimeZoneCSV)
+                            csvRow.Append(charSeparator);
                     }
 
                     // finish the row
@@ -853,8 +858,9 @@ namespace WebAuditReport.ReportCtrl
                 Response.Flush();
                 zippedStream.Close();
             }
-            catch (Exception)
+            catch (Exception exception)
             {
+                ErrorPage.Log(exception);
                 // Response.End stops the request, so on either path the return value may not reach
                 // the caller.
                 Response.End();
