@@ -14,6 +14,12 @@ namespace WebAuditReport.Tests
     /// </summary>
     class HostSession
     {
+        static HostSession()
+        {
+            // WebSession swaps the configuration system while System.Web loads: wait for it
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(WebSession).TypeHandle);
+        }
+
         private readonly HttpClient m_client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() })
         {
             BaseAddress = new Uri(ConfigurationManager.AppSettings["ReportHost"]),
