@@ -76,7 +76,7 @@ namespace WebAuditReport.Report
                             o.SetAttribute("escape", op.escape.ToString());
                         }
                 foreach (Interval interval in p.selectedIntervals)
-                    AddItem(r, "interval", interval.Serialize()).SetAttribute("field", interval.ColumnName);
+                    AddItem(r, "interval", interval.Serialize());
                 foreach (User u in p.selectedUsers)
                     AddUser(r, "selectedUser", u);
                 foreach (User u in p.filteredUsers)
@@ -154,10 +154,7 @@ namespace WebAuditReport.Report
                             new Operand(int.Parse(e.GetAttribute("id")), value, bool.Parse(e.GetAttribute("escape"))));
                         break;
                     case "interval":
-                        Interval saved = Interval.Deserialize(value);
-                        Interval interval = new Interval(saved.dro, e.GetAttribute("field"));
-                        interval.uid = saved.uid;
-                        p.selectedIntervals.Add(interval);
+                        p.selectedIntervals.Add(Interval.Deserialize(value));
                         break;
                     case "selectedUser":
                         p.selectedUsers.Add(ReadUser(e));
