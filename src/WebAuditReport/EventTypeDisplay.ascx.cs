@@ -42,7 +42,7 @@ namespace WebAuditReport
             }
 
             // is it a valid event?
-            if (eventValInt >= 0 && eventValInt <= 151)
+            if (eventValInt >= 0 && eventValInt <= (int)EventType.AUDITEVT_MAX)
             {
                 WebAuditReport.EventType eventVal = (WebAuditReport.EventType)eventValInt;
                 WebAuditReport.EventTypeInfo evtTypeInfo = ((WebAuditReport.AuditPage)(this.Page)).param.DataDescriptor.em.FindEventType(eventVal);

@@ -296,7 +296,7 @@ namespace WebAuditReport
                     sb.Append(", ");
                 sb.Append(((int)eti.type).ToString());
                 if (eti.type == EventType.AUDITEVT_DELETE_ENTRY)
-                    sb.Append(", " + 144.ToString());
+                    sb.Append(", " + ((int)EventType.AUDITEVT_DELETE_ENTRY_DATA_WITH_REASON).ToString());
             }
             sb.Append(")");
         }
