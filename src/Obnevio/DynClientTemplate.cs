@@ -35,8 +35,7 @@ namespace Obnevio
                 System.IO.StringWriter sw = new System.IO.StringWriter(sb);
                 System.Web.UI.HtmlTextWriter htmlTW = new System.Web.UI.HtmlTextWriter(sw);
                 ctrl.RenderControl(htmlTW);
-                string text_ = sb.ToString();
-                base.Text = text_;
+                base.Text = sb.ToString();
             }
         }
 

@@ -175,8 +175,7 @@ namespace WebAuditReport
             try
             {
                 JavaScriptSerializer jss = new JavaScriptSerializer();
-                Interval tempVal = jss.Deserialize<Interval>(s);
-                return tempVal;
+                return jss.Deserialize<Interval>(s);
             }
             catch (Exception)
             {

@@ -94,7 +94,7 @@ namespace WebAuditReport
             // Download, printable view and column picker are disabled when the grid has zero
             // pages. The span floats to htmlRight so the buttons sit on the trailing side in both
             // directions.
-            string firstBt = "<span style=\"float:"+lString.htmlRight+";\" dir=\"" + lString.htmlDir + "\">"
+            string html = "<span style=\"float:"+lString.htmlRight+";\" dir=\"" + lString.htmlDir + "\">"
                          + " <input type=\"button\" onclick=\"onUpdateGridClicked()\" value=\"" + Resources.LocalizeStrings.UPDATE + "\" />"
                          + " <input type=\"button\"" + 
                          ((0 == grid.PageCount) ? " DISABLED " : "") +
@@ -108,14 +108,13 @@ namespace WebAuditReport
                          "onclick=\"ShowColumnPicker();\" value=\"" + Resources.LocalizeStrings.SHOW_COLUMN_PICKER + "\" />" +
                          String.Format(" <a href=\"{0}\" target=\"_blank\"><img border=0 src=\"images/help.png\" /></a>", helpurl) +
                          " </span>";
-            string sb = firstBt;
-            sb += "<span dir=\"" + lString.htmlDir + "\" style='white-space:nowrap;'";
+            html += "<span dir=\"" + lString.htmlDir + "\" style='white-space:nowrap;'";
             // PagerTextCssClass must not be null.
             if (!grid.PagerTextCssClass.Equals(""))
             {
-                sb += " class=\"" + grid.PagerTextCssClass + "\"";
+                html += " class=\"" + grid.PagerTextCssClass + "\"";
             }
-            sb += ">";
+            html += ">";
             if (showpager == PagerType.SHOW_PAGER_CONTROL)
             {
                 string prevBts = String.Format("<a href=\"#\" onclick=\"{0}.Page(0);return false;\"><img style=\"vertical-align: middle;\" border=0 src=\"{1}\" /></a> "
@@ -134,15 +133,15 @@ namespace WebAuditReport
                 string nextBts = String.Format(
                 " <a href=\"#\" onclick=\"{0}.NextPage();return false;\"><img style=\"vertical-align: middle;\" border=0 src=\"{1}\" /></a> <a href=\"#\" onclick=\"{0}.Page( ## Parent.PageCount - 1 ## );return false;\"><img style=\"vertical-align: middle;\" border=0 src=\"{2}\" /></a>",
                 grid.ClientID, pagerImages.Next, pagerImages.Last);
-                sb += String.Format("{0}{1}{2}", prevBts, pageControl, nextBts);
+                html += String.Format("{0}{1}{2}", prevBts, pageControl, nextBts);
             }
             else if (showpager == PagerType.SHOW_PAGER_INFO)
             {
-                sb += String.Format(Resources.LocalizeStrings.PAGERTEMPLATE_CS_SUMMARY, "## Parent.RecordCount ##");
+                html += String.Format(Resources.LocalizeStrings.PAGERTEMPLATE_CS_SUMMARY, "## Parent.RecordCount ##");
             }
-            sb += "</span>";
+            html += "</span>";
             grid.ShowFooter = false;
-            Controls.Add(new System.Web.UI.LiteralControl(sb));
+            Controls.Add(new System.Web.UI.LiteralControl(html));
             grid.PreHeaderClientTemplateId = ID = id;
             grid.ClientTemplates.Add(this);
         }

@@ -19,8 +19,6 @@ namespace WebAuditReport
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            Page page = this.Page;
-
             // The filters in use: a node per criterion ("<column>|<predicate>") holding a node per
             // operand (its id), the ids the WS calls take. Date ranges get Edit | Delete, the
             // others the tree's RemoveTemplate.

@@ -148,11 +148,9 @@ namespace WebAuditReport
         
         // Builds the remotable data field that is sent to the audit server process when the database queries are constructed
         public AuditRemoting.RemotableDataField getRemotableDataField() {
-            string fieldID = this.FieldID;
-
             // Large fields (of doom) need to behave specially, and Oracle has to do it differently than SQL Server.
-            if (RemotingInterface.DatabaseIsOracle == true) {
-                switch (fieldID) {
+            if (RemotingInterface.DatabaseIsOracle) {
+                switch (FieldID) {
                     case "custom_reason_data":
                     case "pset_prop_list":
                     case "prop_data":

@@ -54,9 +54,8 @@ namespace WebAuditReport {
         }
 
         public int FindOptionIndex(string id) {
-            int pos = options.FindIndex(
+            return options.FindIndex(
                 delegate(ColumnOption co) { return co.FieldID == id; });
-            return pos;
         }
 
         public ColumnOption FindOption(string id) {

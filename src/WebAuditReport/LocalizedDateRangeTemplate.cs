@@ -19,10 +19,7 @@ namespace WebAuditReport
             editdatestr += datestr + "</td></tr>";
             editdatestr += "<tr><td>" + editstr + "|" + deletestr + "</td></tr></table>";
 
-            
-            // Create a LiteralControl
-            LiteralControl myLiteral = new LiteralControl(editdatestr);
-            this.Controls.Add(myLiteral);
+            this.Controls.Add(new LiteralControl(editdatestr));
             
         }
 

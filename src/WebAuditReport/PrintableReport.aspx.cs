@@ -99,7 +99,7 @@ namespace WebAuditReport
                 // Generation time is shown in the user's configured time zone, not the server's.
                 Response.Write(String.Format(LocalizeStrings.REPORT_GEN_TIME + " ", TimeZoneHelper.ConvertUTCToDisplay(param.TimezoneSettings, DateTime.UtcNow).ToShortTimeString()));
                 Response.Write(String.Format(LocalizeStrings.REPORT_TIMEZONE + "<br/>", TimeZoneHelper.GetTZDisplayString(param.TimezoneSettings)));
-                Response.Write(String.Format("<b>" + LocalizeStrings.AVAILABLE_AUDIT_DATA + "</b> {0}.<br/>", QueryableDataCtrl.QueryableDataCtrl.GetListOfQuerableItems((AuditPage)(object)Page).Replace("&nbsp;", " ")));
+                Response.Write(String.Format("<b>" + LocalizeStrings.AVAILABLE_AUDIT_DATA + "</b> {0}.<br/>", QueryableDataCtrl.QueryableDataCtrl.GetListOfQuerableItems((AuditPage)Page).Replace("&nbsp;", " ")));
                 Response.Write("<b>" + LocalizeStrings.SELECTED_EVENTS + ": </b>");
                 Response.Write(this.GetEventList() + "<br/><br/>");
                 Response.Write("<b>" + LocalizeStrings.QUERY_CRITERIA + ": </b>");

@@ -408,7 +408,7 @@ namespace WebAuditReport
                     Int32 index = colCollection.IndexOf(tempColumn);
                     if (index >= 0)
                     {
-                        newOrder.Add(colCollection.IndexOf(tempColumn));
+                        newOrder.Add(index);
                     }
                 }
             }

@@ -137,11 +137,8 @@ namespace WebAuditReport
                 if (ndx > 0)
                 {
                     int length;
-                    bool success = int.TryParse(working.Substring(0, ndx), out length);
-                    if (success)
+                    if (int.TryParse(working.Substring(0, ndx), out length))
                     {
-
-                        length = Convert.ToInt32(working.Substring(0, ndx));
                         working = working.Substring(ndx + 1);
                         result += working.Substring(0, length);
                         if (working.Length > length + 1)

@@ -85,9 +85,6 @@ namespace WebAuditReport
                                     if (cset.FieldType == DataFieldType.DATETIME)
                                     {
 
-                                        // Split returns a new array that is discarded, so val
-                                        // passes to Interval.Deserialize unchanged.
-                                        val.Split(new Char[] { '#' });
                                         Interval timeInterval = Interval.Deserialize(val);
                                         // Only these three columns carry a time of day and are
                                         // shifted from UTC into the display time zone; every other
@@ -102,8 +99,7 @@ namespace WebAuditReport
                                         // Each date-range operand becomes its own filter row. The
                                         // copy takes a snapshot of the operands, so clearing the
                                         // shared list afterwards leaves the added row intact.
-                                        DataFilterObj temp = new DataFilterObj(filter);
-                                        retObj.Add(temp);
+                                        retObj.Add(new DataFilterObj(filter));
                                         // The list is emptied after each operand so the next
                                         // interval starts from just the column and predicate
                                         // fields.

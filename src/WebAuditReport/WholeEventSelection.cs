@@ -126,7 +126,7 @@ namespace WebAuditReport
 
         public IEnumerator<EventGroupOption> GetEnumerator()
         {
-            return ((IEnumerable<EventGroupOption>)m_options).GetEnumerator();
+            return m_options.GetEnumerator();
         }
 
 
@@ -323,10 +323,7 @@ namespace WebAuditReport
             foreach (string table in listTables)
             {
                 // external join - open query
-                
-                string tableColumnName = Global.CommonID;
-                sb.AppendFormat(" LEFT JOIN {0} ON {1}.{2} = {0}.{2}", table, Global.CommonTable, tableColumnName);
-                
+                sb.AppendFormat(" LEFT JOIN {0} ON {1}.{2} = {0}.{2}", table, Global.CommonTable, Global.CommonID);
             }
             sb.Append(" WHERE ");
             if (listSelectedEvents.Count != 0)
@@ -370,8 +367,7 @@ namespace WebAuditReport
             sb.Append(" FROM " + Global.CommonTable);
             foreach (string table in listTables)
             {
-                string tableColumnName = Global.CommonID;
-                sb.AppendFormat(" LEFT JOIN {0} ON {1}.{2} = {0}.{2}", table, Global.CommonTable, tableColumnName);
+                sb.AppendFormat(" LEFT JOIN {0} ON {1}.{2} = {0}.{2}", table, Global.CommonTable, Global.CommonID);
             }
             sb.Append(" WHERE ");
             if (listSelectedEvents.Count != 0)
@@ -428,9 +424,8 @@ namespace WebAuditReport
             sb.Append(" FROM " + Global.CommonTable);
             foreach (string table in listTables)
             {
-                string tableColumnName = Global.CommonID;
                 sb.Append(" LEFT JOIN " + table
-                            + " ON " + Global.CommonTable + "." + tableColumnName + " = " + table + "." + tableColumnName);
+                            + " ON " + Global.CommonTable + "." + Global.CommonID + " = " + table + "." + Global.CommonID);
             }
             sb.Append(" WHERE ");
             if (listSelectedEvents.Count != 0)
@@ -460,8 +455,7 @@ namespace WebAuditReport
                 SelectedDataFields.Add(field.getRemotableDataField());
             }
             
-            AuditRemoting.RemotableWholeEventSelection theEventAndColumnSelection = new AuditRemoting.RemotableWholeEventSelection(EventList, SelectedDataFields);
-            return theEventAndColumnSelection;
+            return new AuditRemoting.RemotableWholeEventSelection(EventList, SelectedDataFields);
         }
     }
 }

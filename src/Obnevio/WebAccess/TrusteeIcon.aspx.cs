@@ -28,13 +28,13 @@ namespace Obnevio.WebAccess {
             } catch (Exception) {
             }
 
-            if (trusteeType == TRUSTEE_LF && bIsUser != false) {
+            if (trusteeType == TRUSTEE_LF && bIsUser) {
                 file_path = string.Format("{0}/{1}", TRUSTEE_ICON_PATH, "lfuser.gif");
 
             } else if (trusteeType == TRUSTEE_LF && !bIsUser) {
                 file_path = string.Format("{0}/{1}", TRUSTEE_ICON_PATH, "lfgroup.gif");
 
-            } else if (trusteeType == TRUSTEE_DOMAIN && bIsUser != false) {
+            } else if (trusteeType == TRUSTEE_DOMAIN && bIsUser) {
                 if (!bDisabled) {
                     file_path = string.Format("{0}/{1}", TRUSTEE_ICON_PATH, "user.gif");
                 } else {

@@ -278,7 +278,7 @@ namespace WebAuditReport.ReportCtrl
         private void LoadPager()
         {
             // Built for its effect on the grid; the instance is not kept.
-            GridPagerTemplate pagerTemplate = new GridPagerTemplate(
+            new GridPagerTemplate(
                 ReportGrid,
                 "pagerTemplate",
                 this.Pagerstate, Page);
@@ -346,8 +346,6 @@ namespace WebAuditReport.ReportCtrl
 
             // hide the cur_rank_ column if it has been added
             this.HideCurRankCol();
-
-            ControlCollection more = ReportGrid.Controls;
 
             ReportGrid.RecordCount = GetRecordCount();
 

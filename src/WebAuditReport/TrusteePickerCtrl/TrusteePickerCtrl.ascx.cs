@@ -161,12 +161,10 @@ namespace WebAuditReport.TrusteePickerCtrl
         protected String GetIconScript()
         {
             //This allows us to still implement the localization of the String value of the data object.
-            String st = String.Format("{0}?trusteeType={1}&isUser={2}&isDisabled={3}", IconPath,
+            return String.Format("{0}?trusteeType={1}&isUser={2}&isDisabled={3}", IconPath,
                 "## !!(DataItem.GetMember('type').Value.match(/^[A-Z]$/,'ig')) ? 'TRUSTEE_DOMAIN': 'TRUSTEE_LF' ##",
                 "## DataItem.GetMember('isUser').Value ? 'true': 'false' ##",
                 "## DataItem.GetMember('isDisabled').Value ? 'true': 'false' ##");
-
-                return st;
         }
 
         private String sanitizeSearchString(String input)
