@@ -62,12 +62,12 @@ namespace WebAuditReport
                 /* something like COALESCE(tbl1.column, tbl2.column, tbl3.column) */
                 StringBuilder sb = new StringBuilder();
                 sb.Append("COALESCE(");
-                bool monad = true;
+                bool first = true;
                 foreach (string table in tables)
                 {
-                    if (!monad)
+                    if (!first)
                         sb.Append(", ");
-                    monad = false;
+                    first = false;
                     sb.Append(FormatSQLColumn(table));
                 }
                 sb.Append(")");
@@ -83,12 +83,12 @@ namespace WebAuditReport
                 /* something like COALESCE(tbl1.column, tbl2.column, tbl3.column) */
                 StringBuilder sb = new StringBuilder();
                 sb.Append("COALESCE(");
-                bool monad = true;
+                bool first = true;
                 foreach (string table in tables)
                 {
-                    if (!monad)
+                    if (!first)
                         sb.Append(", ");
-                    monad = false;
+                    first = false;
                     sb.Append(FormatSQLColumn(table));
                 }
                 sb.Append(") AS " + FieldID);
@@ -105,12 +105,12 @@ namespace WebAuditReport
                 /* something like COALESCE(tbl1.column, tbl2.column, tbl3.column) */
                 StringBuilder sb = new StringBuilder();
                 sb.Append("COALESCE(");
-                bool monad = true;
+                bool first = true;
                 foreach (string table in tables)
                 {
-                    if (!monad)
+                    if (!first)
                         sb.Append(", ");
-                    monad = false;
+                    first = false;
                     sb.Append(FormatSQLColumn(table));
                 }
                 sb.Append(")");

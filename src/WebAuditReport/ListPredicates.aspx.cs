@@ -23,18 +23,18 @@ namespace WebAuditReport
         {
             XmlDocument queryDoc = new XmlDocument();
             XmlElement itemsParent = queryDoc.CreateElement("items");
-            CriterionSet selectedCriteri = param.criteria.Find(null);
-            if (selectedCriteri != null)
+            CriterionSet selectedCriteria = param.criteria.Find(null);
+            if (selectedCriteria != null)
             {
-                foreach (Criterion criterion in selectedCriteri)
+                foreach (Criterion criterion in selectedCriteria)
                 {
                     XmlElement itemNode = queryDoc.CreateElement("item");
                     itemsParent.AppendChild(itemNode);
-                    XmlAttribute darTextAtt = queryDoc.CreateAttribute("Text");
+                    XmlAttribute textAttribute = queryDoc.CreateAttribute("Text");
                     // The name is HTML-encoded and then escaped again by XML serialization. "a&b"
                     // is read back by the client as "a&amp;b".
-                    darTextAtt.Value = Server.HtmlEncode(lString.localize(criterion.Name));
-                    itemNode.SetAttributeNode(darTextAtt);
+                    textAttribute.Value = Server.HtmlEncode(lString.localize(criterion.Name));
+                    itemNode.SetAttributeNode(textAttribute);
                     itemsParent.AppendChild(itemNode);
                 }
             }

@@ -135,9 +135,9 @@ namespace WebAuditReport
         /// <param name="colName"> database column name </param>
         public Boolean HideColumn(String colName)
         {
-            ColumnObject items = new ColumnObject(colName);
+            ColumnObject column = new ColumnObject(colName);
             // Removes the first entry with this name and returns false when none is shown.
-            return this.columnList.Remove(items);
+            return this.columnList.Remove(column);
         }
 
         /// <summary>
@@ -454,11 +454,11 @@ namespace WebAuditReport
         /// <b>false</b> if the column was already displayed.</returns>
         internal Boolean ShowColumn(String colName)
         {
-            ColumnObject items = new ColumnObject(colName);
-            if (!this.columnList.Contains(items))
+            ColumnObject column = new ColumnObject(colName);
+            if (!this.columnList.Contains(column))
             {
                 // New columns always go at the end of the display order.
-                this.columnList.Add(items);
+                this.columnList.Add(column);
                 return true;
             }
             return false;

@@ -79,9 +79,9 @@ namespace WebAuditReport
                                 filter.predDisplayName = lString.localize(crit.Name);
                                 filter.predId = crit.CriterionType.ToString();
                                 string value = String.Empty;
-                                foreach (Operand param in crit.Operands)
+                                foreach (Operand operand in crit.Operands)
                                 {
-                                    string val = param.val;
+                                    string val = operand.val;
                                     if (cset.FieldType == DataFieldType.DATETIME)
                                     {
 
@@ -95,7 +95,7 @@ namespace WebAuditReport
                                         else
                                             serverToClientTranslationDateOnly(ref timeInterval.dro, reportGuid);
                                         filter.operands.Add(timeInterval.dro);
-                                        filter.operands.Add(param.id);
+                                        filter.operands.Add(operand.id);
                                         // Each date-range operand becomes its own filter row. The
                                         // copy takes a snapshot of the operands, so clearing the
                                         // shared list afterwards leaves the added row intact.
@@ -112,7 +112,7 @@ namespace WebAuditReport
                                             // The operand is copied so that stripping the
                                             // wildcards changes only the value sent to the client,
                                             // never the operand stored in the criterion.
-                                            Operand clone_param = new Operand(param);
+                                            Operand operandCopy = new Operand(operand);
 
                                             if (crit.CriterionType == CriterionType.LIKE || crit.CriterionType == CriterionType.UNLIKE)
                                             {
@@ -120,35 +120,35 @@ namespace WebAuditReport
                                                 // to do that it has to take the property value 
                                                 // inside template and then wrap it inside % %
                                                 // then wrap all them inside [ ]
-                                                String[] values = clone_param.val.Split(new char[] { ';' });
+                                                String[] values = operandCopy.val.Split(new char[] { ';' });
                                                 // Split always returns at least one element, so this
                                                 // branch always runs, and an empty value stays
                                                 // empty.
                                                 if (values.Length > 0)
                                                 {
-                                                    clone_param.val = "";
+                                                    operandCopy.val = "";
                                                     if (values[0].IndexOf('%') == 0) values[0] = values[0].Substring(1);
                                                     // An empty piece, as from "" or a lone "%", has no
                                                     // trailing '%' and stays empty.
                                                     if (values[0].EndsWith("%"))
                                                         values[0] = values[0].Substring(0, values[0].Length - 1);
-                                                    clone_param.val += values[0];
+                                                    operandCopy.val += values[0];
                                                     for (int i = 1; i < values.Length; i++)
                                                     {
                                                         if (values[i].IndexOf('%') == 0) values[i] = values[i].Substring(1);
                                                         if (values[i].EndsWith("%"))
                                                             values[i] = values[i].Substring(0, values[i].Length - 1);
-                                                        clone_param.val += ";" + values[i];
+                                                        operandCopy.val += ";" + values[i];
                                                     }
                                                 }
 
                                             }
                                             else
                                             {
-                                                clone_param.val = StringUtil.ExtractSerializedFieldData(clone_param.val);
+                                                operandCopy.val = StringUtil.ExtractSerializedFieldData(operandCopy.val);
                                             }
 
-                                            filter.operands.Add(clone_param);
+                                            filter.operands.Add(operandCopy);
                                         }
                                         else
                                         {
@@ -157,7 +157,7 @@ namespace WebAuditReport
                                             // operands.
                                             if (!String.IsNullOrEmpty(val))
                                             {
-                                                filter.operands.Add(param);
+                                                filter.operands.Add(operand);
                                             }
 
                                         }
@@ -728,7 +728,7 @@ namespace WebAuditReport
         {
             try
             {
-                return SetSelectedEventByEventName2(reportGuid, IsChecked, curName, false);
+                return SetSelectedEventsByName(reportGuid, IsChecked, curName, false);
             }
             catch (Exception exception)
             {
@@ -743,7 +743,7 @@ namespace WebAuditReport
         {
             try
             {
-                return SetSelectedEventByEventName2(reportGuid, true, "", true);
+                return SetSelectedEventsByName(reportGuid, true, "", true);
             }
             catch (Exception exception)
             {
@@ -778,7 +778,7 @@ namespace WebAuditReport
         /// defaultVal false this makes the named event the only one selected; with defaultVal true
         /// and an empty name it selects all events.
         /// </summary>
-        private bool SetSelectedEventByEventName2(string reportGuid, bool IsChecked, string curName, bool defaultVal)
+        private bool SetSelectedEventsByName(string reportGuid, bool IsChecked, string curName, bool defaultVal)
         {
             try
             {
@@ -1127,15 +1127,15 @@ namespace WebAuditReport
         {
             try
             {
-                var rData = ReportUI.GetInstance(reportGuid, Session);
+                var ui = ReportUI.GetInstance(reportGuid, Session);
                 // A zero or negative size, or a hidden pane, keeps the last stored size, so the
                 // pane reopens at its earlier size.
                 if (topHeight > 0 && !topPaneHidden) 
-                    rData.TopPaneHeight = topHeight;
+                    ui.TopPaneHeight = topHeight;
                 if (leftWidth > 0 && !leftPaneHidden)
-                    rData.LeftPaneWidth = leftWidth;
-                rData.TopPaneHidden = topPaneHidden;
-                rData.LeftPaneHidden = leftPaneHidden;
+                    ui.LeftPaneWidth = leftWidth;
+                ui.TopPaneHidden = topPaneHidden;
+                ui.LeftPaneHidden = leftPaneHidden;
             }
             catch(Exception exception)
             {

@@ -151,34 +151,34 @@ namespace WebAuditReport
 
         public bool selectAvailableColumns(List<string> availableColumns)
         {
-            foreach (EventGroupOption option in m_options)
+            foreach (EventGroupOption groupOption in m_options)
             {
-                foreach(ColumnOption option2 in option.options)
+                foreach(ColumnOption columnOption in groupOption.options)
                 {
-                    if (availableColumns.Contains(option2.FieldID) == true) {
-                        if (option2.DataField.default_view == true)
+                    if (availableColumns.Contains(columnOption.FieldID) == true) {
+                        if (columnOption.DataField.default_view == true)
                         {
-                            option2.selected = true;
+                            columnOption.selected = true;
                         }
                     } else {
-                        option2.selected = false;
+                        columnOption.selected = false;
                     }
                 }
                 
-                foreach(EventOption option2 in option.events)
+                foreach(EventOption eventOption in groupOption.events)
                 {
-                    foreach(ColumnOption option3 in option2.ColumnOptions)
+                    foreach(ColumnOption columnOption in eventOption.ColumnOptions)
                     {
-                        if (availableColumns.Contains(option3.FieldID) == true)
+                        if (availableColumns.Contains(columnOption.FieldID) == true)
                         {
-                            if (option3.DataField.default_view == true)
+                            if (columnOption.DataField.default_view == true)
                             {
-                                option3.selected = true;
+                                columnOption.selected = true;
                             }
                         }
                         else
                         {
-                            option3.selected = false;
+                            columnOption.selected = false;
                         }
                     }
                 }

@@ -10,7 +10,7 @@ namespace WebAuditReport
         static ResourceManager localizer = new ResourceManager("Resources.LocalizeStrings",
                                             System.Reflection.Assembly.Load("App_GlobalResources"));
 
-        static ResourceManager localizer2 = new ResourceManager("Resources.auditTableStrings",
+        static ResourceManager auditTableLocalizer = new ResourceManager("Resources.auditTableStrings",
                                             System.Reflection.Assembly.Load("App_GlobalResources"));
 
         public static string localize(string key)
@@ -20,8 +20,8 @@ namespace WebAuditReport
 
             if (res == null)
             {
-                localizer2.IgnoreCase = true;
-                res = localizer2.GetString(key);
+                auditTableLocalizer.IgnoreCase = true;
+                res = auditTableLocalizer.GetString(key);
             }
 
             return res;

@@ -16,11 +16,11 @@ namespace Obnevio.WebAccess {
 
             string file_path = null;
             string trusteeType = Request.QueryString["trusteeType"];
-            string istr = Request.QueryString["isUser"];
+            string isUserStr = Request.QueryString["isUser"];
             string isDisabledStr = Request.QueryString["isDisabled"];
             // Convert.ToBoolean(null) returns false; any other text that is not a boolean throws
             // here, as this call is not in the try.
-            bool bIsUser = Convert.ToBoolean(istr);
+            bool bIsUser = Convert.ToBoolean(isUserStr);
             bool bDisabled = false;
             // Any unreadable isDisabled value falls back to not disabled.
             try {

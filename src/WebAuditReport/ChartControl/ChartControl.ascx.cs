@@ -37,14 +37,14 @@ namespace WebAuditReport.ChartControl
         /// properly in the view, the label needs to be rotated.  When the label is
         /// rotated, it gets pushed down beyond the view unless we add padding below it.
         /// We calculate the amount of padding to add by multiplying the maximum length of 
-        /// any label by XAsixTitlePadding.
+        /// any label by XAxisTitlePadding.
         /// </summary>
-        private int XAsixTitleMaxLength = 10;
+        private int XAxisTitleMaxLength = 10;
         /// <summary>
-        /// QueryData raises XAsixTitleMaxLength to the longest x label seen, and RenderChart adds
+        /// QueryData raises XAxisTitleMaxLength to the longest x label seen, and RenderChart adds
         /// this padding to it for the top margin. With no longer label that is 10 + 2 = 12.
         /// </summary>
-        private int XAsixTitlePadding = 2;
+        private int XAxisTitlePadding = 2;
 
         /// <summary>
         /// Set by the dir property.
@@ -281,9 +281,9 @@ namespace WebAuditReport.ChartControl
             // we cannot change the bounding rectangle for the set of series...
             if (this.WebChart1.MainStyle != "Cylinder")
             {
-                // This must follow the query, since the query is what raises XAsixTitleMaxLength
+                // This must follow the query, since the query is what raises XAxisTitleMaxLength
                 // to fit long labels.
-                this.WebChart1.View.Margins.Top = XAsixTitleMaxLength + XAsixTitlePadding;
+                this.WebChart1.View.Margins.Top = XAxisTitleMaxLength + XAxisTitlePadding;
             }
 
             this.WebChart1.DataBind();
@@ -431,7 +431,7 @@ namespace WebAuditReport.ChartControl
             {
                 // param/section types (x axis) have to be displayed into one of the following set as legends: 
                 //      event types, event subtypes, auth types
-                DataField temp = new DataField(
+                DataField eventTypeField = new DataField(
                     DataFieldType.NUMERIC,
                     "event_type", // event type
                     "",
@@ -443,7 +443,7 @@ namespace WebAuditReport.ChartControl
                     "",
                     false);
                 data = this.ConvertAuthenticationEventSubtype(
-                    this.QueryData(xAxisCol, temp, isOracle),
+                    this.QueryData(xAxisCol, eventTypeField, isOracle),
                     this.param);
             }
             else
@@ -643,7 +643,7 @@ namespace WebAuditReport.ChartControl
             {
                 // Every row is checked, after splitting, so the margin fits the longest label
                 // actually drawn.
-                XAsixTitleMaxLength = Math.Max(XAsixTitleMaxLength, ret[i].XAxis.ToString().Length);
+                XAxisTitleMaxLength = Math.Max(XAxisTitleMaxLength, ret[i].XAxis.ToString().Length);
             }
 
             return ret;
@@ -668,7 +668,7 @@ namespace WebAuditReport.ChartControl
             List<Datum> ret = RemotableDatumListToDatumList(l, split);
             for (int i = 0; i < ret.Count; i++)
             {
-                XAsixTitleMaxLength = Math.Max(XAsixTitleMaxLength, ret[i].XAxis.ToString().Length);
+                XAxisTitleMaxLength = Math.Max(XAxisTitleMaxLength, ret[i].XAxis.ToString().Length);
             }
 
             return ret;

@@ -32,12 +32,12 @@ namespace WebAuditReport.ChartControl
                 }
                 else
                 {
-                    int colPos = s.IndexOf(';', i);
-                    if (colPos >= 0)
+                    int semicolonPos = s.IndexOf(';', i);
+                    if (semicolonPos >= 0)
                     {
-                        string val = s.Substring(i, (colPos - i));
+                        string val = s.Substring(i, (semicolonPos - i));
                         yield return val;
-                        i=colPos;
+                        i=semicolonPos;
                     }
                     else
                     {

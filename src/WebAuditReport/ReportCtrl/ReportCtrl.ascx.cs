@@ -118,18 +118,18 @@ namespace WebAuditReport.ReportCtrl
 
             RegisterJSTypes();
 
-            string g = Request.Browser.Type;
+            string browserType = Request.Browser.Type;
 
-            if (g.StartsWith("Firefox"))
+            if (browserType.StartsWith("Firefox"))
             {
                 ReportGrid.CellSpacing = 1;
                 ReportGrid.DataAreaCssClass = "GridContent";
             }
-            else if (g.StartsWith("IE"))
+            else if (browserType.StartsWith("IE"))
             {
                 // Request.Browser.Type carries the version after "IE", so "IE7" gives 7; exactly
                 // "IE" is two characters long and falls to 0, the default case.
-                var browser_ver = g.Length > 2 ? int.Parse(g.Substring(2)) : 0;
+                var browser_ver = browserType.Length > 2 ? int.Parse(browserType.Substring(2)) : 0;
 
                 switch (browser_ver)
                 {
@@ -979,13 +979,13 @@ namespace WebAuditReport.ReportCtrl
             var first = true;
             foreach (FieldTypeUtil.PropType ptype in Enum.GetValues(typeof(FieldTypeUtil.PropType)))
             {
-                var type = FieldTypeUtil.FieldTypeToString(ptype);
+                var typeName = FieldTypeUtil.FieldTypeToString(ptype);
                 if (!first)
                     sb.Append(", ");
                 else
                     first = false;
 
-                sb.AppendFormat("'{0}': '{1}'", (char)ptype, type);
+                sb.AppendFormat("'{0}': '{1}'", (char)ptype, typeName);
             }
             sb.Append("}");
             sb.Append("</script>");
