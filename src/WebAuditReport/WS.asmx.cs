@@ -788,8 +788,7 @@ namespace WebAuditReport
                 bool anythingDirty = false;
                 foreach (EventGroupOption egroup in rData.options)
                 {
-                    // Unlike StoreSelectedEvents, this flag is reset on every call, so exactly the
-                    // first group is skipped.
+                    // The flag is set on the first group, so exactly that group is skipped.
                     if (!isCommonGroup) { isCommonGroup = true; continue; } // the first group is "common events"
                     foreach (EventOption ev in egroup.events)
                     {

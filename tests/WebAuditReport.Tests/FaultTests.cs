@@ -8,7 +8,7 @@ using Xunit;
 namespace WebAuditReport.Tests
 {
     /// <summary>
-    /// The slips of issue 11, each through the code that the program runs.
+    /// Slips that gave wrong results, each through the code that the program runs.
     /// </summary>
     public class FaultTests
     {
