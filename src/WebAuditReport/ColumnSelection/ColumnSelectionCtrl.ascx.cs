@@ -33,12 +33,11 @@ namespace WebAuditReport.ColumnSelection {
             ReportState state = ReportState.Get(((WebAuditReport.AuditPage)(this.Page)).ReportGuid, this.Session);
 
             OverallReportParams param = state.Params;
-            // Despite its name, this set holds the selected columns, which go to the visible list
-            // below.
-            Hashtable oHidden = new Hashtable();
+            // The selected columns go to the visible list below.
+            Hashtable oSelected = new Hashtable();
             foreach (DataField df in param.options.GetAllSelectedColumns())
             {
-                oHidden.Add(df.FieldID, null);
+                oSelected.Add(df.FieldID, null);
             }
 
             // Only available columns are listed, each in exactly one of the two lists; a selected
@@ -46,7 +45,7 @@ namespace WebAuditReport.ColumnSelection {
             foreach (DataField df in param.options.GetAllAvailableColumns())
             {
                 ListItem li = new ListItem(df.Name, df.FieldID);
-                if (oHidden.ContainsKey(df.FieldID))
+                if (oSelected.ContainsKey(df.FieldID))
                 {
                     VisibleColumns.Items.Add(li);
                 }
@@ -63,9 +62,9 @@ namespace WebAuditReport.ColumnSelection {
             ReportState state = ReportState.Get(((WebAuditReport.AuditPage)(this.Page)).ReportGuid, this.Session);
             
             OverallReportParams param = state.Params;
-            Hashtable oHidden = new Hashtable();
+            Hashtable oSelected = new Hashtable();
             foreach (DataField df in param.options.GetAllSelectedColumns()) {
-                oHidden.Add(df.FieldID, null);
+                oSelected.Add(df.FieldID, null);
             }
 
             Hashtable oAvail = new Hashtable();
@@ -84,7 +83,7 @@ namespace WebAuditReport.ColumnSelection {
                 }
                 // Checkboxes are reused by ID, so repeated calls update state instead of adding
                 // duplicates.
-                c.Checked = oHidden.ContainsKey(df.FieldID);
+                c.Checked = oSelected.ContainsKey(df.FieldID);
                 c.Visible = oAvail.ContainsKey(df.FieldID);
                 
             }
